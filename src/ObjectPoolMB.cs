@@ -1,0 +1,12 @@
+using UnityEngine;
+
+// ObjectPool for MonoBehavior objects
+
+public class ObjectPoolMB : MonoBehaviour {
+
+    /// <summary>
+    /// Holds only a size value, 10 by default.
+    /// </summary>
+    public int PoolSize = 10;
+
+}

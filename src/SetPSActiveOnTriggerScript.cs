@@ -1,0 +1,105 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// After a delay, plays or stops every system in psList when one of the listed triggers fires.
+/// </summary>
+public class SetPSActiveOnTriggerScript : MonoBehaviour {
+	public List<TriggerScript> triggerList = new List<TriggerScript> ();
+	public float delayActivateAfterTrigger;
+	private bool isActivateActivated;
+	public List<TriggerScript> DeactivateTriggerList;
+	public float delayDeactivateAfterTrigger;
+	private bool isDeactivateActivated;
+	public List<TriggerContinuousScript> ActivateTrigContEnterList;
+	public List<TriggerContinuousScript> ActivateTrigContExitList;
+	public List<TriggerContinuousScript> DeactivateTrigContEnterList;
+	public List<TriggerContinuousScript> DeactivateTrigContExitList;
+	[Header("Particle system list")]
+	public ParticleSystem[] psList;
+
+	// Use this for initialization
+	void Start () {
+		foreach(TriggerScript script in triggerList){
+			script.m_callbackOnTrigger+=new TriggerScript.OnTriggerCallback(ActivateMethod);
+		}
+		foreach(TriggerScript script in DeactivateTriggerList){
+			script.m_callbackOnTrigger+=new TriggerScript.OnTriggerCallback(DeactivateMethod);
+		}
+		foreach(TriggerContinuousScript script in ActivateTrigContEnterList){
+			script.m_callbackOnTriggerEnter+=new TriggerContinuousScript.OnTriggerCallback(ActivateMethod);
+		}
+		foreach(TriggerContinuousScript script in ActivateTrigContExitList){
+			script.m_callbackOnTriggerExit+=new TriggerContinuousScript.OnTriggerCallback(ActivateMethod);
+		}
+		foreach(TriggerContinuousScript script in DeactivateTrigContEnterList){
+			script.m_callbackOnTriggerEnter+=new TriggerContinuousScript.OnTriggerCallback(DeactivateMethod);
+		}
+		foreach(TriggerContinuousScript script in DeactivateTrigContExitList){
+			script.m_callbackOnTriggerExit+=new TriggerContinuousScript.OnTriggerCallback(DeactivateMethod);
+		}
+	}
+
+	public void AddActivateTrigger(TriggerScript triggerScript){
+		triggerScript.m_callbackOnTrigger += new TriggerScript.OnTriggerCallback (ActivateMethod);
+		triggerList.Add (triggerScript);
+	} 
+
+
+	/// <summary>
+	/// A repeat activate trigger is ignored while pending. StopAllCoroutines cancels a pending
+	/// deactivation, so the latest kind of request wins.
+	/// </summary>
+	void ActivateMethod(){
+		if(!isActivateActivated){
+			StopAllCoroutines();
+			StartCoroutine(ActivateCoroutine(true));
+		}
+	}
+
+	void DeactivateMethod(){
+		if(!isDeactivateActivated){
+			StopAllCoroutines();
+			StartCoroutine(ActivateCoroutine(false));
+		}
+	}
+
+	IEnumerator ActivateCoroutine(bool activate){
+		if(activate){
+			isActivateActivated = true;
+		} else{
+			isDeactivateActivated = true;
+		}
+		
+		float delay = delayActivateAfterTrigger;
+		if(!activate){
+			delay = delayDeactivateAfterTrigger;
+		}
+		
+		// A delay of zero or less applies the change in the same frame as the trigger.
+		while(delay>0){
+			delay-= Time.deltaTime;
+			yield return null;
+		}
+		
+		foreach(ParticleSystem ps in psList){
+			if(activate){
+				// Only a stopped system is started, so a running one is not restarted and a paused
+				// one stays paused.
+				if(ps.isStopped){
+					ps.Play();
+				}
+			} else{
+				ps.Stop();
+			}
+		}
+		
+		if(activate){
+			isActivateActivated = false;
+		} else{
+			isDeactivateActivated = false;
+		}
+		yield return null;
+	}
+}
