@@ -61,7 +61,7 @@ namespace UnityEngine
 				Type t = f.FieldType;
 				if (t == typeof(string)) f.SetValue(c, "");
 				else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
-				else if (!typeof(Object).IsAssignableFrom(t) && t.IsClass) f.SetValue(c, Activator.CreateInstance(t, true));
+				else if (!typeof(Object).IsAssignableFrom(t) && t.IsClass) f.SetValue(c, Create(t));
 			}
 		}
 
