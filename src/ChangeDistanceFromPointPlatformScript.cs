@@ -123,7 +123,7 @@ public class ChangeDistanceFromPointPlatformScript : MonoBehaviour
             // Only the distance of points[InitStepIndex] from Pivot is taken; the platform keeps
             // its current direction from Pivot.
             currentDistanceFromPivotToNextPoint = ((Vector2)(Pivot.transform.position - points[InitStepIndex].transform.position)).magnitude;
-            Vector2 directionVec = ((Vector2)(transform.position - controller.deltaPivotVector - Pivot.transform.position)).normalized;
+            Vector2 directionVec = ((Vector2)(transform.position + controller.deltaPivotVector - Pivot.transform.position)).normalized;
             transform.position = Pivot.transform.position + (Vector3)(directionVec * currentDistanceFromPivotToNextPoint) - controller.deltaPivotVector;
             controller.currentPosition = transform.position;
 

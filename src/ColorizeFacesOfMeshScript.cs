@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using DelaunayDemo;
+using static DelaunayDemo;
 using Weighted_Randomizer;
 
 /// <summary>

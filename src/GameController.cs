@@ -996,6 +996,10 @@ public class GameController : MonoBehaviour {
 	{
 		googleAnalytics.LogScreen(title);
 	}
+	public void gaLogEvent(string eventCategory,string eventAction)
+	{
+		gaLogEvent(eventCategory,eventAction, "", 1);
+	}
 	//ga logging
 	public void gaLogEvent(string eventCategory,string eventAction, string eventLabel, long value)
 	{

@@ -161,8 +161,15 @@ public class Toast : MonoBehaviour
 		}
 	}
 	
-	public static void ShowAppend(string message, float timeWithFullAlphaCustom, bool _updateInCoroutine = false)
+	public static void ShowAppend(string message)
 	{
+		ShowAppend(message, timeWithFullAlphaDefault);
+	}
+	
+	public static void ShowAppend(string message, float timeWithFullAlphaCustom, bool _updateInCoroutine = false, bool isException = false)
+	{
+		if (isException)
+			Debug.LogError(message);
 		string newText = textObj.text + "\n" + message;
 		if (textObj.text == string.Empty)
 		{

@@ -1,0 +1,1 @@
+public enum ButtonPosition { BottomLeft, BottomRight, TopLeft, TopRight }

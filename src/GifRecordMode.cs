@@ -1,0 +1,1 @@
+public enum GifRecordMode { Continuous, NonContinuous }

@@ -1,0 +1,1 @@
+public enum Orientation { Auto, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }

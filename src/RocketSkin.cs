@@ -1,0 +1,1 @@
+public enum RocketSkin { UsualSkin, CosmicSkin, TelekineticSkin, RainbowSkin, SteamSkin, AngelSkin }

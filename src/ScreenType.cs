@@ -1,0 +1,15 @@
+public enum ScreenType
+{
+    MainMenuScreen,
+    PlayScreen,
+    PlayPausedScreen,
+    WorkshopScreen,
+    GifRecorderScreen,
+    SettingsScreen,
+    AboutScreen,
+    LevelPacksScreen,
+    LevelsScreen,
+    FailedLoadSettingsScreen,
+    UnlockNextLevelScreen,
+    RateGameScreen
+}

@@ -1,0 +1,1 @@
+public enum TimerMode { OnReplays, Always, Never }
