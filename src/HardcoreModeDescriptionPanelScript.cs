@@ -21,4 +21,15 @@ public class HardcoreModeDescriptionPanelScript : MonoBehaviour
         // Builds three bullet lines, a blank line, then the capitalized instruction.
         descriptionText.text = "- " + L.thrustMorePowerful + "\n- " + L.legsWeaker + "\n- " + L.separateTimeRecordsAndProgress + "\n\n" + GameController.FirstLetterToUpper(L.toTurnTouchHardcoreButton);        
     }
+
+    /// <summary>
+    /// The description is shown only once.
+    /// </summary>
+    public void OkButtonTouched()
+    {
+        MusicManager.instance.audioClick.Play();
+        GameController.instance.global.hardcoreDescriptionShowed = true;
+        if (GameController.instance.globalLoaded) { Global.Save(GameController.instance.global); }
+        Destroy(gameObject);
+    }
 }

@@ -33,5 +33,23 @@ public class RateGamePanelScript : MonoBehaviour
         Application.OpenURL("market://details?id=com.ixvoria.landingconfirmed");
     }
 
+    public void RateGameButtonTouched()
+    {
+        MusicManager.instance.audioClick.Play();
+        RateButtonTouched();
+        Close();
+    }
+
+    public void CancelButtonTouched()
+    {
+        MusicManager.instance.audioClick.Play();
+        Close();
+    }
+
+    public void Close()
+    {
+        Destroy(gameObject);
+    }
+
 
 }

@@ -127,6 +127,7 @@ public class SettingsPanelScript : MonoBehaviour
 		
 		SoundText.text = L.sound;//Sound
 		MusicText.text = L.music;//Music
+		SetSoundAndMusicButtons();
 		RestorePurchasesText.text = L.restorePurchases;
 		SetDebugButton();
 
@@ -170,6 +171,29 @@ public class SettingsPanelScript : MonoBehaviour
 		PaginationCreditsTitle.text = L.Credits;
 	}
 
+	public void LanguageRuButtonTouched() { SetLanguage(Language.RU); }
+	public void LanguageEnButtonTouched() { SetLanguage(Language.EN); }
+	public void LanguageDeButtonTouched() { SetLanguage(Language.DE); }
+	public void LanguageJapaneseButtonTouched() { SetLanguage(Language.JA); }
+
+	/// <summary>
+	/// Level names come from L, so the levels are rebuilt before every open text is refreshed.
+	/// </summary>
+	void SetLanguage(Language language)
+	{
+		MusicManager.instance.audioClick.Play();
+		if (!L.init(language))
+		{
+			Toast.Show("Couldnt load localization");
+			return;
+		}
+		GameController.instance.global.language = language;
+		GameController.instance.SetLevels();
+		setStrings();
+		GameController.instance.ToolCanvas.setStrings();
+		if (GameController.instance.globalLoaded) { Global.Save(GameController.instance.global); }
+	}
+
 	public void SetGooglePlayGamesScreen()
 	{
 		// With the player signed out, only the sign-in button and its description stay visible;
@@ -187,6 +211,60 @@ public class SettingsPanelScript : MonoBehaviour
 		GPGCloudHardSaveHintButton.gameObject.SetActive(GPG.isSigned());
 		GPGLoadCloudSaveButton.gameObject.SetActive(GPG.isSigned());
 		GPGLoadCloudSaveButton.GetComponentInChildren<Text>().text = L.LoadCloudSave;
+	}
+
+	/// <summary>
+	/// Signs in when signed out and out when signed in.
+	/// </summary>
+	public void GPGSignInButtonTouched()
+	{
+		MusicManager.instance.audioClick.Play();
+		GPG.SignIn();
+		SetGooglePlayGamesScreen();
+	}
+
+	public void GPGAchievementsButtonTouched()
+	{
+		MusicManager.instance.audioClick.Play();
+		GPG.ShowAchievements();
+	}
+
+	public void GPGLoadCloudSaveButtonTouched()
+	{
+		MusicManager.instance.audioClick.Play();
+		GPG.CloudSavesShowSelectUI();
+	}
+
+	public void GPGCloudAutoSaveButtonTouched()
+	{
+		GameController.instance.global.cloudAutosave = !GameController.instance.global.cloudAutosave;
+		SetGooglePlayGamesScreen();
+		MusicManager.instance.audioClick.Play();
+		if (GameController.instance.globalLoaded) { Global.Save(GameController.instance.global); }
+	}
+
+	public void GPGCloudAutoSaveHintButtonTouched()
+	{
+		MusicManager.instance.audioClick.Play();
+		Toast.Show(L.CloudAutoSaveHint);
+	}
+
+	public void GPGCloudHardSaveButtonTouched()
+	{
+		MusicManager.instance.audioClick.Play();
+		GPG.SaveGlobalToCloud(GameController.instance.global, true);
+	}
+
+	public void GPGCloudHardSaveHintButtonTouched()
+	{
+		MusicManager.instance.audioClick.Play();
+		Toast.Show(L.OverwriteCloudSaveHint);
+	}
+
+	public void RestorePurchasesButtonTouched()
+	{
+		MusicManager.instance.audioClick.Play();
+		GameController.instance.purchaser.RestorePurchases();
 	}
 
 	/// <summary>
@@ -245,6 +323,17 @@ public class SettingsPanelScript : MonoBehaviour
 				// here and in the handler.
 				throw new NotImplementedException("value = " + value);
 		}
+	}
+
+	/// <summary>
+	/// Moves the pause button to the next position, in the dropdown's order.
+	/// </summary>
+	public void PausePositionButtonTouched()
+	{
+		GameController.instance.global.pausePosition = (ButtonPosition)(((int)GameController.instance.global.pausePosition + 1) % 4);
+		SetPausePositionDropdown();
+		MusicManager.instance.audioClick.Play();
+		if (GameController.instance.globalLoaded) { Global.Save(GameController.instance.global); }
 	}
 
 	public void PauseButtonDropdownValueChangedHandler(Dropdown target)
@@ -689,12 +778,39 @@ public class SettingsPanelScript : MonoBehaviour
 		// The value is only saved when Close runs.
 		MusicManager.instance.masterAudioMixer.SetFloat("musicVol", Mathf.Log10(musicLvl <= 0 ? 0.001f : musicLvl) * 40);
 		GameController.instance.global.musicVol = musicLvl;
+		SetSoundAndMusicButtons();
 	}
 
 	public void setSoundsVolume(float soundsLvl)
 	{
 		MusicManager.instance.masterAudioMixer.SetFloat("soundsVol", Mathf.Log10(soundsLvl <= 0 ? 0.001f : soundsLvl) * 40);
 		GameController.instance.global.soundVol = soundsLvl;
+		SetSoundAndMusicButtons();
+	}
+
+	/// <summary>
+	/// On/off switches the volume between 0 and 1; any level above 0 shows as on.
+	/// </summary>
+	public void SetSoundAndMusicButtons()
+	{
+		SoundButton.transform.GetComponentInChildren<Text>().text = GameController.instance.global.soundVol > 0f ? L.on.ToUpper() : L.off.ToUpper();
+		MusicButton.transform.GetComponentInChildren<Text>().text = GameController.instance.global.musicVol > 0f ? L.on.ToUpper() : L.off.ToUpper();
+	}
+
+	public void SoundButtonTouched()
+	{
+		setSoundsVolume(GameController.instance.global.soundVol > 0f ? 0f : 1f);
+		soundsVolumeSlider.value = GameController.instance.global.soundVol;
+		MusicManager.instance.audioClick.Play();
+		if (GameController.instance.globalLoaded) { Global.Save(GameController.instance.global); }
+	}
+
+	public void MusicButtonTouched()
+	{
+		setMusicVolume(GameController.instance.global.musicVol > 0f ? 0f : 1f);
+		musicVolumeSlider.value = GameController.instance.global.musicVol;
+		MusicManager.instance.audioClick.Play();
+		if (GameController.instance.globalLoaded) { Global.Save(GameController.instance.global); }
 	}
 
 	public void SetShowFPSButton()

@@ -259,6 +259,50 @@ public class WorkshopPanelScript : MonoBehaviour
         }
     }
 
+    public void UsualSkinButtonTouched() { ChooseSkin(RocketSkin.UsualSkin); }
+    public void CosmicSkinButtonTouched() { ChooseSkin(RocketSkin.CosmicSkin); }
+    public void TelekineticSkinButtonTouched() { ChooseSkin(RocketSkin.TelekineticSkin); }
+    public void RainbowSkinButtonTouched() { ChooseSkin(RocketSkin.RainbowSkin); }
+    public void SteamSkinButtonTouched() { ChooseSkin(RocketSkin.SteamSkin); }
+    public void AngelSkinButtonTouched() { ChooseSkin(RocketSkin.AngelSkin); }
+
+    /// <summary>
+    /// The preview rocket shows any chosen skin; the skin is saved only when it may be used.
+    /// </summary>
+    void ChooseSkin(RocketSkin skin)
+    {
+        MusicManager.instance.audioClick.Play();
+        chosenRocketType = skin;
+        setButtons();
+
+        GameController.instance.RecreateRocket(skin);
+        GameController.instance.cameraFocusObject = GameController.instance.rocket.engineBlockGameObject;
+        GameController.instance.SetRocketForWorkshopScreen();
+
+        if (IsSkinAvailable(skin))
+        {
+            SetGlobalRocketSkin(skin);
+            Global.Save(GameController.instance.global, true, true);
+        }
+    }
+
+    /// <summary>
+    /// Owned or on trial, the same conditions as setButtons and the bought handlers.
+    /// </summary>
+    static bool IsSkinAvailable(RocketSkin skin)
+    {
+        GameController gc = GameController.instance;
+        switch (skin)
+        {
+            case RocketSkin.CosmicSkin: return RocketScript.RequirementsForCosmicSkinAreMet() || gc.trCSActive;
+            case RocketSkin.TelekineticSkin: return gc.global.TSB || gc.trTSActive;
+            case RocketSkin.RainbowSkin: return gc.global.RSB || gc.trRSActive;
+            case RocketSkin.SteamSkin: return gc.global.SSB || gc.trSSActive;
+            case RocketSkin.AngelSkin: return gc.global.ASB || gc.trASActive;
+            default: return true;
+        }
+    }
+
     /// <summary>
     /// Any skin other than Usual unlocks the achievement, on every call. Callers save afterwards.
     /// </summary>
