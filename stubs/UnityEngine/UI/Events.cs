@@ -1,0 +1,24 @@
+// Stand-in for Unity's UnityEvent and UnityAction (engine not available here); listeners live in delegate fields so Instantiate remaps them.
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+
+	public class UnityEvent
+	{
+		UnityAction calls;
+		public void AddListener(UnityAction call) { calls += call; }
+		public void RemoveListener(UnityAction call) { calls -= call; }
+		public void RemoveAllListeners() { calls = null; }
+		public void Invoke() { calls?.Invoke(); }
+	}
+
+	public class UnityEvent<T0>
+	{
+		UnityAction<T0> calls;
+		public void AddListener(UnityAction<T0> call) { calls += call; }
+		public void RemoveListener(UnityAction<T0> call) { calls -= call; }
+		public void RemoveAllListeners() { calls = null; }
+		public void Invoke(T0 arg0) { calls?.Invoke(arg0); }
+	}
+}
