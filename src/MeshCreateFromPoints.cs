@@ -541,7 +541,7 @@ public class MeshCreateFromPoints : MonoBehaviour
                 go.transform.SetParent(gameObject.transform, false);
 
                 MeshRenderer meshRenderer = go.AddComponent<MeshRenderer>();
-                MeshFilter meshFilter = go.AddComponent<MeshFilter>();
+                MeshFilter pieceMeshFilter = go.AddComponent<MeshFilter>();
 
                 Mesh mesh = new Mesh();
                 
@@ -551,7 +551,7 @@ public class MeshCreateFromPoints : MonoBehaviour
                 mesh.RecalculateBounds();
                 mesh.RecalculateNormals();
 
-                meshFilter.sharedMesh = mesh;
+                pieceMeshFilter.sharedMesh = mesh;
 
                 meshRenderer.sortingLayerName = sortinLayerName;
                 meshRenderer.sortingOrder = sortinLayerID;
