@@ -53,7 +53,7 @@ namespace TriangleNet
                 var m = new Coordinate((c[0].X + c[1].X + c[2].X) / 3, (c[0].Y + c[1].Y + c[2].Y) / 3);
                 if (outlines.Count > 0 && !outlines.Any(r => PointLocation.IsInRing(m, r))) continue;
                 if (holes.Any(r => PointLocation.IsInRing(m, r))) continue;
-                if (Orientation.Index(c[0], c[1], c[2]) == OrientationIndex.Clockwise) (c[1], c[2]) = (c[2], c[1]);
+                if (NetTopologySuite.Algorithm.Orientation.Index(c[0], c[1], c[2]) == OrientationIndex.Clockwise) (c[1], c[2]) = (c[2], c[1]);
                 triangles[triangles.Count] = new Triangle { vertices = c.Take(3).Select(v => Find(vertices, v)).ToArray() };
             }
         }
