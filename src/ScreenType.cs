@@ -8,8 +8,5 @@ public enum ScreenType
     SettingsScreen,
     AboutScreen,
     LevelPacksScreen,
-    LevelsScreen,
-    FailedLoadSettingsScreen,
-    UnlockNextLevelScreen,
-    RateGameScreen
+    LevelsScreen
 }
