@@ -101,11 +101,11 @@ public class GifRecordPanelScript : MonoBehaviour {
         GifRecordText.text = GameController.FirstLetterToUpper(L.recordGif);
         RecordModeText.text = GameController.FirstLetterToUpper(L.recordMode);
 
-        ExportGifButton.GetComponentInChildren<Text>().text = GameController.FirstLetterToUpper(L.export);
-        CancelButton.GetComponentInChildren<Text>().text = GameController.FirstLetterToUpper(L.cancel);
-        RecordGifButton.GetComponentInChildren<Text>().text = GameController.FirstLetterToUpper(L.recordGifButton);
+        ExportGifButton.GetComponentInChildren<Text>(true).text = GameController.FirstLetterToUpper(L.export);
+        CancelButton.GetComponentInChildren<Text>(true).text = GameController.FirstLetterToUpper(L.cancel);
+        RecordGifButton.GetComponentInChildren<Text>(true).text = GameController.FirstLetterToUpper(L.recordGifButton);
 
-        OpenLastGifButton.GetComponentInChildren<Text>().text = GameController.FirstLetterToUpper(L.open);
+        OpenLastGifButton.GetComponentInChildren<Text>(true).text = GameController.FirstLetterToUpper(L.open);
     }
 
     public void SetButtons() {

@@ -201,16 +201,16 @@ public class SettingsPanelScript : MonoBehaviour
 		GPGSignInButton.GetComponentInChildren<Text>().text = GPG.isSigned() ? L.SignOut : L.SignIn;
 		GPGSignInDescription.gameObject.SetActive(!GPG.isSigned());
 		GPGSignInDescription.text = L.RequiredForAchievementsAndCloudSaves;
-		GPGCloudAutoSaveButton.GetComponentInChildren<Text>().text = L.CloudAutoSave + " - " + (GameController.instance.global.cloudAutosave ? L.on.ToUpper() : L.off.ToUpper());
+		GPGCloudAutoSaveButton.GetComponentInChildren<Text>(true).text = L.CloudAutoSave + " - " + (GameController.instance.global.cloudAutosave ? L.on.ToUpper() : L.off.ToUpper());
 		GPGCloudAutoSaveHintButton.gameObject.SetActive(GPG.isSigned());
 		GPGCloudAutoSaveButton.gameObject.SetActive(GPG.isSigned());
 		GPGAchievementsButton.gameObject.SetActive(GPG.isSigned());
-		GPGAchievementsButton.GetComponentInChildren<Text>().text = L.Achievements;
+		GPGAchievementsButton.GetComponentInChildren<Text>(true).text = L.Achievements;
 		GPGCloudHardSaveButton.gameObject.SetActive(GPG.isSigned());
-		GPGCloudHardSaveButton.GetComponentInChildren<Text>().text = L.OverwriteCloudSave;
+		GPGCloudHardSaveButton.GetComponentInChildren<Text>(true).text = L.OverwriteCloudSave;
 		GPGCloudHardSaveHintButton.gameObject.SetActive(GPG.isSigned());
 		GPGLoadCloudSaveButton.gameObject.SetActive(GPG.isSigned());
-		GPGLoadCloudSaveButton.GetComponentInChildren<Text>().text = L.LoadCloudSave;
+		GPGLoadCloudSaveButton.GetComponentInChildren<Text>(true).text = L.LoadCloudSave;
 	}
 
 	/// <summary>

@@ -314,15 +314,18 @@ public class ToolCanvasScript : MonoBehaviour
 			break;
 		case ScreenType.AboutScreen:
 			Destroy(aboutPanel);
+			aboutPanel = null;
 			ShowMainMenu();
 			break;
 		case ScreenType.WorkshopScreen:
 			workshopPanelScript.Close();
+			workshopPanelScript = null;
 			gc.RecreateRocket(gc.global.rocketSkin);
 			ShowMainMenu();
 			break;
 		case ScreenType.GifRecorderScreen:
 			Destroy(gifRecordPanelScript.gameObject);
+			gifRecordPanelScript = null;
 			ShowMainMenu();
 			break;
 		}
@@ -417,9 +420,9 @@ public class ToolCanvasScript : MonoBehaviour
 
 	public void setPauseMenuStrings()
 	{
-		ResumeButton.GetComponentInChildren<Text>().text = GameController.FirstLetterToUpper(L.resume);
-		RestartButton.GetComponentInChildren<Text>().text = GameController.FirstLetterToUpper(L.restart);
-		MenuButton.GetComponentInChildren<Text>().text = GameController.FirstLetterToUpper(L.menu);
+		ResumeButton.GetComponentInChildren<Text>(true).text = GameController.FirstLetterToUpper(L.resume);
+		RestartButton.GetComponentInChildren<Text>(true).text = GameController.FirstLetterToUpper(L.restart);
+		MenuButton.GetComponentInChildren<Text>(true).text = GameController.FirstLetterToUpper(L.menu);
 	}
 
 	/// <summary>
@@ -428,12 +431,12 @@ public class ToolCanvasScript : MonoBehaviour
 	public void setStrings()
 	{
 		setPauseMenuStrings();
-		HardcoreButton.GetComponentInChildren<Text>().text = GameController.FirstLetterToUpper(L.hardcoreMode) + " - " + (gc.global.hardcore ? L.on : L.off).ToUpper();
+		HardcoreButton.GetComponentInChildren<Text>(true).text = GameController.FirstLetterToUpper(L.hardcoreMode) + " - " + (gc.global.hardcore ? L.on : L.off).ToUpper();
 		chooseLevelText.text = GameController.FirstLetterToUpper(L.chooseLevel);
 		UnlockLevelInGameText.text = GameController.FirstLetterToUpper(L.unlockLevel);
-		UnlockLevelInGameVideoButton.GetComponentInChildren<Text>().text = L.watchVideo;
-		UnlockLevelInGameCampaignButton.GetComponentInChildren<Text>().text = L.unlockCampaign;
-		UnlockLevelInGameMenuButton.GetComponentInChildren<Text>().text = GameController.FirstLetterToUpper(L.menu);
+		UnlockLevelInGameVideoButton.GetComponentInChildren<Text>(true).text = L.watchVideo;
+		UnlockLevelInGameCampaignButton.GetComponentInChildren<Text>(true).text = L.unlockCampaign;
+		UnlockLevelInGameMenuButton.GetComponentInChildren<Text>(true).text = GameController.FirstLetterToUpper(L.menu);
 		if(aboutPanel != null)
 			aboutPanel.GetComponentInChildren<AboutPanelScript>().setStrings();
 		if(workshopPanelScript != null)

@@ -181,12 +181,27 @@ namespace UnityEngine
 			Delegate result = null;
 			foreach (Delegate part in d.GetInvocationList())
 			{
-				Delegate p = part;
-				if (part.Target != null && map.TryGetValue(part.Target, out object target))
-					p = Delegate.CreateDelegate(part.GetType(), target, part.Method);
-				result = Delegate.Combine(result, p);
+				object target = Remap(part.Target, map);
+				result = Delegate.Combine(result, target == part.Target ? part : Delegate.CreateDelegate(part.GetType(), target, part.Method));
 			}
 			return result;
+		}
+
+		// A listener added in code as a lambda: its closure is copied with the captured objects (and
+		// delegates) of the clone, as a persistent listener's target and argument point into the clone.
+		static object Remap(object target, Dictionary<object, object> map)
+		{
+			if (target == null) return null;
+			if (map.TryGetValue(target, out object mapped)) return mapped;
+			Type t = target.GetType();
+			if (t.IsValueType || !t.IsDefined(typeof(CompilerGeneratedAttribute), false)) return target;
+			object copy = map[target] = RuntimeHelpers.GetUninitializedObject(t);
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				object v = f.GetValue(target);
+				f.SetValue(copy, v is Delegate d ? RemapDelegate(d, map) : Remap(v, map));
+			}
+			return copy;
 		}
 	}
 }
