@@ -19,27 +19,22 @@ namespace Host
 			{
 				GameObject root = Go(name);
 				var level = root.AddComponent<LevelPrefabScript>();
-				Platform("Platform", root.transform, 0f, 14f);
+				GameObject platform = Go("Platform", root.transform, 0f, -5f);
+				platform.tag = "platform";
+				platform.AddComponent<BoxCollider2D>().size = new Vector2(14f, 1f);
 				float siteX = kind == LevelKind.Tutorial ? 2f : 0f;
-				if (kind != LevelKind.Menu) level.LandingSite = LandingSite("LandingSite", root.transform, siteX);
+				if (kind != LevelKind.Menu) level.LandingSite = LandingSite(root.transform, siteX);
 				level.RocketPosition = Go("RocketPosition", root.transform, kind == LevelKind.Tutorial ? -2.5f : 0f, -3.25f);
-				if (kind == LevelKind.TwoGoodTriggers) { Trigger("triggerGood", root.transform, -5f); Trigger("triggerGood", root.transform, 5f); }
-				if (kind == LevelKind.EvilTrigger) Trigger("triggerEvil", root.transform, 5f);
+				if (kind == LevelKind.TwoGoodTriggers) { Trigger("triggerGood", root.transform, 1f); Trigger("triggerGood", root.transform, 4f); }
+				if (kind == LevelKind.EvilTrigger) Trigger("triggerEvil", root.transform, 1f);
 				return root;
 			});
 		}
 
-		static void Platform(string name, Transform level, float x, float width)
-		{
-			GameObject p = Go(name, level, x, -5f);
-			p.tag = "platform";
-			p.AddComponent<BoxCollider2D>().size = new Vector2(width, 1f);
-		}
-
 		// The landing site: particles and a trigger collider with the script that reports the legs.
-		static GameObject LandingSite(string name, Transform level, float x)
+		static GameObject LandingSite(Transform level, float x)
 		{
-			GameObject site = Go(name, level, x, -4.5f);
+			GameObject site = Go("LandingSite", level, x, -4.5f);
 			ParticleSystem.EmissionModule emission = site.AddComponent<ParticleSystem>().emission;
 			emission.rateOverTime = 10f;
 			var col = site.AddComponent<BoxCollider2D>();
@@ -50,9 +45,11 @@ namespace Host
 			return site;
 		}
 
-		static void Trigger(string tag, Transform level, float x)
+		// A trigger in the rocket's way up, as the hints of the levels with ids 5 and 6 (shown as 1-9
+		// and 1-10) look for.
+		static void Trigger(string tag, Transform level, float y)
 		{
-			GameObject t = Go(tag, level, x, 1f);
+			GameObject t = Go(tag, level, 0f, y);
 			t.tag = tag;
 			var col = t.AddComponent<BoxCollider2D>();
 			col.isTrigger = true;
@@ -174,6 +171,8 @@ namespace Host
 			});
 		}
 
+		// The placeholder's masses and drag: 4 in all, so one engine (65) lifts slowly and both fast, and
+		// the legs' hinges (breaking at 545) hold a level landing up to about 6 m/s.
 		static Rigidbody2D Rb(GameObject go, float mass)
 		{
 			var rb = go.AddComponent<Rigidbody2D>();
@@ -342,8 +341,8 @@ namespace Host
 				s.MusicButton = Btn("MusicButton", t, s.MusicButtonTouched);
 				s.RestorePurchases = Btn("RestorePurchasesButton", t, s.RestorePurchasesButtonTouched);
 				s.RestorePurchasesText = Label(s.RestorePurchases);
-				s.musicVolumeSlider = Slide("MusicVolumeSlider", t, 0f, 1f, s.setMusicVolume);
-				s.soundsVolumeSlider = Slide("SoundsVolumeSlider", t, 0f, 1f, s.setSoundsVolume);
+				s.musicVolumeSlider = Slide("MusicVolumeSlider", t, 0f, 1f, 1f, s.setMusicVolume);
+				s.soundsVolumeSlider = Slide("SoundsVolumeSlider", t, 0f, 1f, 1f, s.setSoundsVolume);
 				s.DebugButton = Btn("DebugButton", t, s.DebugButtonTouched);
 				s.ControlsButton = Btn("ControlsButton", t, s.ControlsButtonTouched);
 				s.ControlsButtonText = Label(s.ControlsButton);
@@ -408,12 +407,13 @@ namespace Host
 				GameObject go = Ui("GifRecordPanel", null);
 				Transform t = go.transform;
 				var p = go.AddComponent<GifRecordPanelScript>();
+				// Sliders hold the recorder's ranges and defaults, as the panel's inspector values.
 				p.RecordModeDropdown = Drop("RecordModeDropdown", t, p.RecordModeDropdownValueChangedHandler, "Continuous", "Non-continuous");
 				Btn("RecordModeHintButton", t, p.RecordModeHintButtonTouched);
-				p.ResolutionSlider = Slide("ResolutionSlider", t, 0f, 1f, v => p.OnResolutionSliderValueChanged());
-				p.RecordTimeSlider = Slide("RecordTimeSlider", t, 0f, 1f, v => p.OnRecordTimeSliderValueChanged());
-				p.FPSSlider = Slide("FPSSlider", t, 0f, 1f, v => p.OnFPSSliderValueChanged());
-				p.CompressionQualitySlider = Slide("CompressionQualitySlider", t, 0f, 1f, v => p.OnCompressionQualitySliderValueChanged());
+				p.ResolutionSlider = Slide("ResolutionSlider", t, 0f, 6f, 2f, v => p.OnResolutionSliderValueChanged());
+				p.RecordTimeSlider = Slide("RecordTimeSlider", t, 1f, 60f, 3f, v => p.OnRecordTimeSliderValueChanged());
+				p.FPSSlider = Slide("FPSSlider", t, 1f, 30f, 24f, v => p.OnFPSSliderValueChanged());
+				p.CompressionQualitySlider = Slide("CompressionQualitySlider", t, 0f, 99f, 85f, v => p.OnCompressionQualitySliderValueChanged());
 				p.AutomaticallyExportToggle = Tgl("AutomaticallyExportToggle", t, on => p.OnAutomaticallyExportToggleChanged());
 				p.ShowRecordStatusToggle = Tgl("ShowRecordStatusToggle", t, on => p.OnShowStatusUIOverlayToggleChanged());
 				var path = Ui("ExportPathInputField", t).AddComponent<InputField>();

@@ -100,7 +100,7 @@ namespace Host
 			gc.ToolCanvas = tool;
 			gc.UICanvasWorldSpace = world.gameObject;
 			gc.UIHintPrefab = HintPrefab();
-			gc.landingPSprefab = EngineLoop.CreateAsset(() => LandingSite("LandingSite", null, 0f));
+			gc.landingPSprefab = EngineLoop.CreateAsset(() => LandingSite(null, 0f));
 			gc.prefabRocketUsual = Rocket(RocketSkin.UsualSkin);
 			gc.prefabRocketCosmic = Rocket(RocketSkin.CosmicSkin);
 			gc.prefabRocketTelekinetic = Rocket(RocketSkin.TelekineticSkin);
@@ -177,6 +177,8 @@ namespace Host
 			tc.GifRecordButton = Btn("GifRecordButton", t, tc.GifRecordButtonTouched);
 			tc.HardcoreButton = Btn("HardcoreButton", t, tc.HardcoreButtonTouched);
 			tc.BackButton = Btn("BackButton", t, tc.BackButtonTouched);
+			tc.HardcoreButton.gameObject.SetActive(false);
+			tc.BackButton.gameObject.SetActive(false);
 
 			tc.LevelPacksPanel = Ui("LevelPacksPanel", t);
 			tc.LevelPacksContent = Ui("LevelPacksContent", tc.LevelPacksPanel.transform).transform;
@@ -305,11 +307,12 @@ namespace Host
 
 		static string[] Options(int n) { var o = new string[n]; for (int i = 0; i < n; i++) o[i] = i.ToString(); return o; }
 
-		static Slider Slide(string name, Transform parent, float min, float max, UnityAction<float> onChange)
+		static Slider Slide(string name, Transform parent, float min, float max, float value, UnityAction<float> onChange)
 		{
 			var s = Ui(name, parent).AddComponent<Slider>();
 			s.minValue = min;
 			s.maxValue = max;
+			s.value = value;
 			s.onValueChanged.AddListener(onChange);
 			return s;
 		}

@@ -41,6 +41,7 @@ namespace UnityEngine
 				if (!go.destroyed && !go.isAsset && go.transform.parent == null && !go.dontDestroyOnLoad) DestroyNow(go);
 			activeScene = name;
 			Build(build);
+			ProcessDestroys(); // what the scene's Awakes destroy goes once loading completes, before the first frame
 		}
 
 		/// <summary>Creates objects with Awake and OnEnable held back until the builder returns, as a scene load does.</summary>
