@@ -13,7 +13,7 @@ namespace Host
 {
 	public static class Commands
 	{
-		public static bool Failed { get; private set; }
+		public static bool Failed { get; set; }
 
 		// Runs the reader's commands until quit, its end or Application.Quit; returns the exit code.
 		public static int Run(TextReader input, bool echo)
