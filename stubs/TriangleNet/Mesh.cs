@@ -41,7 +41,7 @@ namespace TriangleNet
                 .OrderBy(r => Area.OfRing(r)).FirstOrDefault()).Where(r => r != null).ToList();
             var outlines = rings.Except(holes).ToList();
 
-            var builder = new ConformingDelaunayTriangulationBuilder();
+            var builder = new ConformingDelaunayTriangulationBuilder { Tolerance = 1e-6 };
             builder.SetSites(gf.CreateMultiPointFromCoords(coords));
             var lines = input.segments.Where(s => !coords[s.Item1].Equals2D(coords[s.Item2]))
                 .Select(s => gf.CreateLineString(new[] { coords[s.Item1], coords[s.Item2] })).ToArray();
