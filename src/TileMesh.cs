@@ -247,9 +247,10 @@ public class TileMesh : MonoBehaviour {
 
 	/// <summary>
 	/// Overwrites every vertex colour, so alternating and per-face colours are lost until the next
-	/// rebuild. Uses the mesh from the last Generate, so it needs one to have run first.
+	/// rebuild. Uses the mesh from the last Generate, building it first when none exists yet.
 	/// </summary>
 	public void setAlpha(float alpha) {
+		if (mesh == null) Update ();
 		Color c = Color.green;
 		if (tag == "triggerGood") {
 			c = colorGood;

@@ -245,7 +245,7 @@ public class PlatformTests
 		Assert.Equal(1, other.color.a);
 	}
 
-	[Fact(Skip = "fault: FadingPlatformScript.cs:50 (and :131) call TileMesh.setAlpha in Start, before TileMesh's first Update has built its mesh (TileMesh.cs:261 reads null vertices); Start stops there, so the tile vanishes on the first touch instead of fading")]
+	[Fact]
 	public void FadingTileWithAStartAlphaFadesWhenTouched()
 	{
 		EngineLoop.Reset();
