@@ -106,6 +106,7 @@ namespace UnityEngine
 				if (cam.enabled) { SendAll(cam.gameObject, "OnPreRender"); SendAll(cam.gameObject, "OnPostRender"); }
 			Coroutines.Run(Phase.EndOfFrame);
 			ProcessDestroys();
+			Screen.EndFrame();
 			if (loadOperation != null) loadOperation.Tick();
 			if (sceneToLoad != null) { string s = sceneToLoad; sceneToLoad = null; LoadScene(s); if (loadOperation != null) loadOperation.Finish(); loadOperation = null; }
 			objects.RemoveAll(o => o.destroyed);

@@ -28,7 +28,10 @@ namespace UnityEngine
 		public static bool autorotateToLandscapeRight { get; set; } = true;
 		public static Resolution currentResolution { get { return new Resolution { width = w, height = h, refreshRate = 60 }; } }
 		public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
-		public static void SetResolution(int width, int height, bool fullscreen) { w = width; h = height; fullScreen = fullscreen; }
+		// As in Unity, the switch happens when the current frame is finished.
+		static int[] pending;
+		public static void SetResolution(int width, int height, bool fullscreen) { pending = new[] { width, height }; fullScreen = fullscreen; }
+		internal static void EndFrame() { if (pending != null) { w = pending[0]; h = pending[1]; pending = null; } }
 		internal static void SetSize(int width, int height) { w = width; h = height; }
 	}
 }
