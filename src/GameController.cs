@@ -806,7 +806,7 @@ public class GameController : MonoBehaviour {
 
 		
 		//turn on/of UI stuff
-		instance.FPSCounter.SetActive(instance.isDebug);
+		instance.FPSCounter.SetActive(instance.isDebug || global.showFPS);
 		
 		
 		setActiveSoundAndMusicAccordingToSettings();

@@ -53,6 +53,7 @@ static class GameSession
 		foreach (Type t in new[] { typeof(Toast), typeof(MessageText) })
 			t.GetField("initialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 		GPG.explicitSignInCall = false;
+		GameController.MSAAOverrideDisable = false;
 		object ads = GoogleMobileAds.Api.RewardBasedVideoAd.Instance;
 		foreach (FieldInfo f in ads.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
 			if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(ads, null);

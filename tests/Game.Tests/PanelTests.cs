@@ -46,47 +46,37 @@ public class PanelTests
 	public void SettingsApplyAtOnceAndAreThereAfterARestart()
 	{
 		GameSession.Start();
-		try
-		{
-			GameSession.Do("click SettingsButton", "frames 10", "click ShowFPSButton", "set CompassDropdown 3", "click ControlsButton",
-				"set AntialiasingDropdown 3", "set TimerDropdown 1", "set OrientationDropdown 1", "click PausePositionButton");
-			SettingsPanelScript s = G.ToolCanvas.settingsPanelScript;
-			Assert.True(G.FPSCounter.activeSelf);
-			Assert.Equal(L.on.ToUpper(), Label(s.ShowFPSButton));
-			Assert.Equal(L.inverse.ToUpper(), s.ControlsButtonText.text);
-			Assert.Equal(8, QualitySettings.antiAliasing);
-			Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
-			Assert.Equal(ButtonPosition.BottomRight, G.global.pausePosition);
-			Assert.Equal(GameController.FirstLetterToUpper(L.bottom) + " " + GameController.FirstLetterToUpper(L.right), Label(s.PausePositionDropdown));
-			GameSession.Do("set PausePositionDropdown 3", "set ResolutionDropdown 2", "frames 2");
-			Assert.Equal(1536, Screen.width);
-			Assert.True(ToastText.Contains("1920 x 1080 => 1536 x 864"), ToastText);
-			GameSession.Do("click DebugButton", "click ControlsHintButton");
-			Assert.True(G.isDebug && G.versionText.gameObject.activeSelf);
-			Assert.StartsWith(L.touchLeftScreenRightThrust, ToastText);
-			GameSession.Do("click BackButton");
+		GameSession.Do("click SettingsButton", "frames 10", "click ShowFPSButton", "set CompassDropdown 3", "click ControlsButton",
+			"set AntialiasingDropdown 3", "set TimerDropdown 1", "set OrientationDropdown 1", "click PausePositionButton");
+		SettingsPanelScript s = G.ToolCanvas.settingsPanelScript;
+		Assert.True(G.FPSCounter.activeSelf);
+		Assert.Equal(L.on.ToUpper(), Label(s.ShowFPSButton));
+		Assert.Equal(L.inverse.ToUpper(), s.ControlsButtonText.text);
+		Assert.Equal(8, QualitySettings.antiAliasing);
+		Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
+		Assert.Equal(ButtonPosition.BottomRight, G.global.pausePosition);
+		Assert.Equal(GameController.FirstLetterToUpper(L.bottom) + " " + GameController.FirstLetterToUpper(L.right), Label(s.PausePositionDropdown));
+		GameSession.Do("set PausePositionDropdown 3", "set ResolutionDropdown 2", "frames 2");
+		Assert.Equal(1536, Screen.width);
+		Assert.True(ToastText.Contains("1920 x 1080 => 1536 x 864"), ToastText);
+		GameSession.Do("click DebugButton", "click ControlsHintButton");
+		Assert.True(G.isDebug && G.versionText.gameObject.activeSelf);
+		Assert.StartsWith(L.touchLeftScreenRightThrust, ToastText);
+		GameSession.Do("click BackButton");
 
-			// A new process: the screen and quality settings as the device has them.
-			EngineLoop.SetScreenSize(1920, 1080);
-			Screen.orientation = ScreenOrientation.LandscapeLeft;
-			QualitySettings.antiAliasing = 0;
-			GameSession.Restart();
-			GameSession.Do("frames 3");
-			Global g = G.global;
-			Assert.True(g.showFPS && g.showCompass && g.showCompassSpeed && !g.showCompassDistance && g.controlsInverse);
-			Assert.Equal(TimerMode.Always, g.timerMode);
-			Assert.Equal(8, QualitySettings.antiAliasing);
-			Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
-			Assert.Equal(1536, Screen.width);
-			Assert.False(G.isDebug);
-			GameSession.StartLevel(1, 1);
-			Assert.Equal(new Vector2(1f, 1f), ((RectTransform)G.ToolCanvas.BackButton.transform).anchorMin);
-		}
-		finally
-		{
-			EngineLoop.SetScreenSize(1920, 1080);
-			Screen.orientation = ScreenOrientation.LandscapeLeft;
-		}
+		// A new process: the screen and quality settings as the device has them.
+		GameSession.Restart();
+		GameSession.Do("frames 3");
+		Global g = G.global;
+		Assert.True(G.FPSCounter.activeSelf);
+		Assert.True(g.showFPS && g.showCompass && g.showCompassSpeed && !g.showCompassDistance && g.controlsInverse);
+		Assert.Equal(TimerMode.Always, g.timerMode);
+		Assert.Equal(8, QualitySettings.antiAliasing);
+		Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
+		Assert.Equal(1536, Screen.width);
+		Assert.False(G.isDebug);
+		GameSession.StartLevel(1, 1);
+		Assert.Equal(new Vector2(1f, 1f), ((RectTransform)G.ToolCanvas.BackButton.transform).anchorMin);
 	}
 
 	static string CloudFile { get { return Path.Combine(GameSession.DataDir, "saved-games", "LandingConfirmedSave"); } }

@@ -68,7 +68,7 @@ namespace UnityEngine
 		public static void SetPointer(Vector2? position) { Input.SetPointer(position); }
 		public static void SetScreenSize(int width, int height) { Screen.SetSize(width, height); }
 
-		/// <summary>Destroys every object and resets time and input (between tests).</summary>
+		/// <summary>Destroys every object and resets time, input, screen and quality (between tests).</summary>
 		public static void Reset()
 		{
 			foreach (GameObject go in objects.ToArray()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
@@ -78,6 +78,8 @@ namespace UnityEngine
 			sceneToLoad = null; loadOperation = null; activeScene = ""; PointerTarget = null; QuitRequested = false;
 			Time.Reset();
 			Input.Reset();
+			Screen.Reset();
+			QualitySettings.antiAliasing = 0;
 		}
 
 		public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }

@@ -33,5 +33,6 @@ namespace UnityEngine
 		public static void SetResolution(int width, int height, bool fullscreen) { pending = new[] { width, height }; fullScreen = fullscreen; }
 		internal static void EndFrame() { if (pending != null) { w = pending[0]; h = pending[1]; pending = null; } }
 		internal static void SetSize(int width, int height) { w = width; h = height; }
+		internal static void Reset() { SetSize(1920, 1080); pending = null; orientation = ScreenOrientation.LandscapeLeft; }
 	}
 }
