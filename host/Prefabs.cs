@@ -12,7 +12,8 @@ namespace Host
 		// A placeholder level: a static platform tagged "platform", a landing site on it and the
 		// rocket's start just above the site (its legs 0.3 above), so a soft landing is a fall with a
 		// little thrust or none. The tutorial's rocket stands on the platform 4.5 units left of the site
-		// (the tutorial runs before the flight); menu levels have no landing site.
+		// (the tutorial runs before the flight); menu levels have no landing site. An off-screen
+		// indicator at the screen edge points to the site.
 		static GameObject Level(string name, LevelKind kind)
 		{
 			return EngineLoop.CreateAsset(() =>
@@ -23,7 +24,13 @@ namespace Host
 				platform.tag = "platform";
 				platform.AddComponent<BoxCollider2D>().size = new Vector2(14f, 1f);
 				float siteX = kind == LevelKind.Tutorial ? 2f : 0f;
-				if (kind != LevelKind.Menu) level.LandingSite = LandingSite(root.transform, siteX);
+				if (kind != LevelKind.Menu)
+				{
+					level.LandingSite = LandingSite(root.transform, siteX);
+					GameObject arrow = Go("OffScreenIndicator", root.transform);
+					arrow.AddComponent<SpriteRenderer>();
+					arrow.AddComponent<ScreenEdgeIndicatorScript>().FollowTransform = level.LandingSite.transform;
+				}
 				level.RocketPosition = Go("RocketPosition", root.transform, kind == LevelKind.Tutorial ? -2.5f : 0f, -3.25f);
 				if (kind == LevelKind.TwoGoodTriggers) { Trigger("triggerGood", root.transform, 1f); Trigger("triggerGood", root.transform, 4f); }
 				if (kind == LevelKind.EvilTrigger) Trigger("triggerEvil", root.transform, 1f);
