@@ -1,19 +1,16 @@
-// Stand-in for Unity's AudioMixer and AudioMixerSnapshot (engine not available here): exposed parameters and the current snapshot are recorded.
+// Stand-in for Unity's AudioMixer and AudioMixerSnapshot (engine not available here).
 using System.Collections.Generic;
 
 namespace UnityEngine.Audio
 {
 	public class AudioMixer : Object
 	{
-		Dictionary<string, float> values = new Dictionary<string, float>();
 		Dictionary<string, AudioMixerSnapshot> snapshots = new Dictionary<string, AudioMixerSnapshot>();
-		internal AudioMixerSnapshot currentSnapshot;
 
-		public bool SetFloat(string name, float value) { values[name] = value; return true; }
-		public bool GetFloat(string name, out float value) { return values.TryGetValue(name, out value); }
+		public bool SetFloat(string name, float value) { return true; }
 		public AudioMixerSnapshot FindSnapshot(string name)
 		{
-			if (!snapshots.TryGetValue(name, out AudioMixerSnapshot s)) snapshots[name] = s = new AudioMixerSnapshot { name = name, audioMixer = this };
+			if (!snapshots.TryGetValue(name, out AudioMixerSnapshot s)) snapshots[name] = s = new AudioMixerSnapshot { name = name };
 			return s;
 		}
 	}
@@ -21,7 +18,6 @@ namespace UnityEngine.Audio
 	public class AudioMixerSnapshot : Object
 	{
 		internal AudioMixerSnapshot() { }
-		public AudioMixer audioMixer { get; internal set; }
-		public void TransitionTo(float timeToReach) { if (audioMixer != null) audioMixer.currentSnapshot = this; }
+		public void TransitionTo(float timeToReach) { }
 	}
 }

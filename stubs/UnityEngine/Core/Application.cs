@@ -16,11 +16,8 @@ namespace UnityEngine
 				return dir;
 			}
 		}
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
 		public static SystemLanguage systemLanguage { get { return EngineLoop.systemLanguage; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static void Quit() { EngineLoop.QuitRequested = true; Console.WriteLine("Application.Quit"); }
 		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
 	}
@@ -30,7 +27,6 @@ namespace UnityEngine
 		public TextAsset() { }
 		public TextAsset(string text) { this.text = text; }
 		public string text { get; private set; } = "";
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 		public override string ToString() { return text; }
 	}
 
@@ -39,7 +35,6 @@ namespace UnityEngine
 		static string Folder { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		// Text files come from Resources/<path>.xml|.txt beside the game; any other asset is a blank placeholder.
 		public static Object Load(string path, Type type)
 		{
@@ -56,6 +51,5 @@ namespace UnityEngine
 			placeholder.name = Path.GetFileName(path);
 			return placeholder;
 		}
-		public static void UnloadUnusedAssets() { }
 	}
 }

@@ -62,11 +62,8 @@ namespace UnityEngine
 		}
 
 		public static void SetKey(KeyCode key, bool down) { Input.SetKey(key, down); }
-		public static void SetButton(string name, bool down) { Input.SetButton(name, down); }
-		public static void SetAxis(string name, float value) { Input.SetAxis(name, value); }
 		/// <summary>A finger (and the mouse's left button) down at the screen position, or lifted with null.</summary>
 		public static void SetPointer(Vector2? position) { Input.SetPointer(position); }
-		public static void SetScreenSize(int width, int height) { Screen.SetSize(width, height); }
 
 		/// <summary>Destroys every object and resets time and input (between tests).</summary>
 		public static void Reset()
@@ -274,7 +271,6 @@ namespace UnityEngine
 		internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat) { invokes.Add((mb, method, Time.time + time, repeat)); }
 		internal static void CancelInvoke(MonoBehaviour mb, string method) { invokes.RemoveAll(i => i.mb == (object)mb && (method == null || i.method == method)); }
 		static void CancelInvoke(GameObject go) { invokes.RemoveAll(i => i.mb.gameObject == (object)go); }
-		internal static bool IsInvoking(MonoBehaviour mb, string method) { return invokes.Exists(i => i.mb == (object)mb && i.method == method); }
 
 		static void RunInvokes()
 		{

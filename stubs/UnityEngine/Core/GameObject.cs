@@ -81,16 +81,7 @@ namespace UnityEngine
 				if (!c.destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components)
-				if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
-		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 		public T[] GetComponents<T>() { var l = new List<T>(); Collect(l, false, true); return l.ToArray(); }
-		public Component[] GetComponents(Type type) { var l = new List<Component>(); foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) l.Add(c); return l.ToArray(); }
-		public void GetComponents<T>(List<T> results) { results.Clear(); Collect(results, false, true); }
 
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive)
@@ -99,32 +90,8 @@ namespace UnityEngine
 			Collect(l, true, includeInactive, true);
 			return l.Count > 0 ? l[0] : default(T);
 		}
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-		public Component GetComponentInChildren(Type type, bool includeInactive)
-		{
-			var l = new List<Component>();
-			CollectType(type, l, includeInactive);
-			return l.Count > 0 ? l[0] : null;
-		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); Collect(l, true, includeInactive); return l.ToArray(); }
-		public void GetComponentsInChildren<T>(List<T> results) { results.Clear(); Collect(results, true, false); }
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); Collect(results, true, includeInactive); }
-
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transformComponent; t != null; t = t.parent)
-				if (t.gameObject.activeInHierarchy) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
-			return default(T);
-		}
-		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			var l = new List<T>();
-			for (Transform t = transformComponent; t != null; t = t.parent)
-				if (includeInactive || t.gameObject.activeInHierarchy) l.AddRange(t.gameObject.GetComponents<T>());
-			return l.ToArray();
-		}
 
 		void Collect<T>(List<T> into, bool children, bool includeInactive, bool firstOnly = false)
 		{
@@ -138,52 +105,5 @@ namespace UnityEngine
 				if (firstOnly && into.Count > 0) return;
 			}
 		}
-		void CollectType(Type type, List<Component> into, bool includeInactive)
-		{
-			if (!includeInactive && !activeInHierarchy) return;
-			foreach (Component c in components)
-				if (!c.destroyed && type.IsInstanceOfType(c)) { into.Add(c); return; }
-			foreach (Transform child in transformComponent.children.ToArray())
-			{
-				child.gameObject.CollectType(type, into, includeInactive);
-				if (into.Count > 0) return;
-			}
-		}
-
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			if (!activeInHierarchy) return;
-			foreach (Component c in components.ToArray())
-				if (c is MonoBehaviour mb && !mb.destroyed) Messages.Send(mb, methodName, value);
-		}
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			SendMessage(methodName, parameter, options);
-			foreach (Transform child in transformComponent.children.ToArray()) child.gameObject.BroadcastMessage(methodName, parameter, options);
-		}
-
-		public static GameObject Find(string name)
-		{
-			foreach (GameObject go in EngineLoop.LiveObjects())
-				if (!go.isAsset && go.activeInHierarchy && go.name == name) return go;
-			return null;
-		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			var l = new List<GameObject>();
-			foreach (GameObject go in EngineLoop.LiveObjects())
-				if (!go.isAsset && go.activeInHierarchy && go.tag == tag) l.Add(go);
-			return l.ToArray();
-		}
 	}
-
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 }

@@ -27,8 +27,6 @@ namespace UnityEngine
 			return best;
 		}
 
-		internal static bool Has(Component c, string name) { return c is MonoBehaviour && Find(c.GetType(), name) != null; }
-
 		// Sends a message; a method returning IEnumerator (e.g. IEnumerator Start) runs as a coroutine.
 		internal static void Send(Component c, string name, object arg = null)
 		{

@@ -11,7 +11,6 @@ namespace UnityEngine
 		public bool isDone { get; private set; }
 		public float progress { get; private set; }
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 		public event Action<AsyncOperation> completed;
 
 		// Progress climbs over a few frames to 0.9, then the scene loads at the end of a frame.
@@ -28,25 +27,19 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single, Additive }
-
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public bool isLoaded { get { return name != null; } }
 	}
 
 	public static class SceneManager
 	{
 		public static Scene GetActiveScene() { return new Scene { name = EngineLoop.ActiveScene }; }
-		public static void LoadScene(string sceneName) { EngineLoop.sceneToLoad = sceneName; }
-		public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex.ToString()); }
 		public static AsyncOperation LoadSceneAsync(string sceneName)
 		{
 			var op = new AsyncOperation { scene = sceneName };
 			EngineLoop.loadOperation = op;
 			return op;
 		}
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(sceneBuildIndex.ToString()); }
 	}
 }

@@ -13,12 +13,9 @@ namespace UnityEngine
 		public static float time { get { return inFixed ? fixedTimeNow : frameTime; } }
 		public static float fixedTime { get { return fixedTimeNow; } }
 		public static float deltaTime { get { return inFixed ? fixedDeltaTime : frameDelta; } }
-		public static float smoothDeltaTime { get { return frameDelta; } }
 		public static float unscaledDeltaTime { get { return unscaledFrameDelta; } }
 		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return frameTime; } }
-		public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
 
 		internal static void BeginFrame(float dt)
 		{

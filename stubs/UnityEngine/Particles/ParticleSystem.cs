@@ -28,10 +28,7 @@ namespace UnityEngine
 		}
 		ParticleSystem[] Family(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }
 
-		public bool isPlaying { get { Sync(); return state == State.Playing; } }
 		public bool isStopped { get { Sync(); return state == State.Stopped; } }
-		public bool isPaused { get { Sync(); return state == State.Paused; } }
-		public int particleCount { get { return emitted; } }
 
 		public void Play(bool withChildren = true)
 		{
@@ -80,8 +77,6 @@ namespace UnityEngine
 			readonly ParticleSystem ps;
 			internal MainModule(ParticleSystem ps) { this.ps = ps; }
 			public float duration { get { return ps.m_Duration; } set { ps.m_Duration = value; } }
-			public bool loop { get { return ps.m_Loop; } set { ps.m_Loop = value; } }
-			public bool playOnAwake { get { return ps.m_PlayOnAwake; } set { ps.m_PlayOnAwake = value; } }
 			public MinMaxCurve startLifetime { get { return ps.m_Lifetime; } set { ps.m_Lifetime = value; } }
 			public MinMaxCurve startSpeed { get { return ps.m_Speed; } set { ps.m_Speed = value; } }
 			public MinMaxCurve startSize { get { return ps.m_Size; } set { ps.m_Size = value; } }
@@ -112,16 +107,14 @@ namespace UnityEngine
 
 		public struct Burst
 		{
-			public Burst(float time, short count) { this.time = time; this.count = count; }
+			public Burst(float time, short count) { this.time = time; }
 			public float time { get; set; }
-			public MinMaxCurve count { get; set; }
 		}
 
 		public struct MinMaxCurve
 		{
-			public MinMaxCurve(float constant) { constantMin = 0f; constantMax = constant; }
-			public MinMaxCurve(float min, float max) { constantMin = min; constantMax = max; }
-			public float constantMin { get; set; }
+			public MinMaxCurve(float constant) { constantMax = constant; }
+			public MinMaxCurve(float min, float max) { constantMax = max; }
 			public float constantMax { get; set; }
 			public float constant { get { return constantMax; } set { constantMax = value; } }
 			public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }

@@ -6,7 +6,6 @@ namespace UnityEngine
 	public class PhysicsMaterial2D : Object
 	{
 		public PhysicsMaterial2D() { }
-		public PhysicsMaterial2D(string name) { this.name = name; }
 		public float friction { get; set; } = 0.4f;
 		public float bounciness { get; set; }
 	}
@@ -82,7 +81,6 @@ namespace UnityEngine
 	{
 		Vector2[][] paths = { new[] { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) } };
 		public Vector2[] points { get { return GetPath(0); } set { SetPath(0, value); } }
-		public int pathCount { get { return paths.Length; } set { System.Array.Resize(ref paths, value); for (int i = 0; i < value; i++) paths[i] = paths[i] ?? new Vector2[0]; } }
 		public Vector2[] GetPath(int index) { return (Vector2[])paths[index].Clone(); }
 		public void SetPath(int index, Vector2[] path) { paths[index] = path == null ? new Vector2[0] : (Vector2[])path.Clone(); }
 		internal override IEnumerable<Vector2> Shape() { foreach (Vector2[] p in paths) foreach (Vector2 v in p) yield return v; }
@@ -93,7 +91,6 @@ namespace UnityEngine
 	{
 		Vector2[] path = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
 		public Vector2[] points { get { return (Vector2[])path.Clone(); } set { path = value == null ? new Vector2[0] : (Vector2[])value.Clone(); } }
-		public int pointCount { get { return path.Length; } }
 		internal override IEnumerable<Vector2> Shape() { return path; }
 	}
 }

@@ -5,14 +5,11 @@ namespace UnityEngine
 {
 	public class Collision2D
 	{
-		internal Collision2D(Collider2D c, Collider2D oc, Rigidbody2D r, Rigidbody2D or, Vector2 rv) { collider = c; otherCollider = oc; rigidbody = r; otherRigidbody = or; relativeVelocity = rv; }
+		internal Collision2D(Collider2D c, Rigidbody2D r, Vector2 rv) { collider = c; rigidbody = r; relativeVelocity = rv; }
 		public Collider2D collider { get; }
-		public Collider2D otherCollider { get; }
 		public Rigidbody2D rigidbody { get; }
-		public Rigidbody2D otherRigidbody { get; }
 		public Vector2 relativeVelocity { get; }
 		public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
-		public Transform transform { get { return gameObject.transform; } }
 	}
 
 	public static partial class Physics2D
@@ -329,8 +326,8 @@ namespace UnityEngine
 			}
 			else
 			{
-				To(p.a, p.ra, "OnCollision" + kind + "2D", new Collision2D(p.b, p.a, p.rb, p.ra, p.vb - p.va));
-				To(p.b, p.rb, "OnCollision" + kind + "2D", new Collision2D(p.a, p.b, p.ra, p.rb, p.va - p.vb));
+				To(p.a, p.ra, "OnCollision" + kind + "2D", new Collision2D(p.b, p.rb, p.vb - p.va));
+				To(p.b, p.rb, "OnCollision" + kind + "2D", new Collision2D(p.a, p.ra, p.va - p.vb));
 			}
 		}
 

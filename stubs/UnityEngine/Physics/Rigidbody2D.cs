@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-	[System.Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7 }
+	[System.Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4 }
 	public enum ForceMode2D { Force, Impulse }
 
 	public sealed class Rigidbody2D : Component
@@ -15,7 +15,6 @@ namespace UnityEngine
 		internal bool moving, rotating;
 
 		public RigidbodyType2D bodyType { get; set; }
-		public bool isKinematic { get { return bodyType == RigidbodyType2D.Kinematic; } set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
 		public bool useAutoMass { get; set; }
 		public float mass { get { return Mass(Colliders()); } set { massValue = Mathf.Max(value, 0.0001f); } }
 		public float gravityScale { get; set; } = 1f;

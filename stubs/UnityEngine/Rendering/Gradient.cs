@@ -23,14 +23,6 @@ namespace UnityEngine
 		GradientColorKey[] colors = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
 		GradientAlphaKey[] alphas = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
 
-		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-		{
-			colors = (GradientColorKey[])colorKeys.Clone();
-			alphas = (GradientAlphaKey[])alphaKeys.Clone();
-			Array.Sort(colors, (a, b) => a.time.CompareTo(b.time));
-			Array.Sort(alphas, (a, b) => a.time.CompareTo(b.time));
-		}
-
 		public Color Evaluate(float time)
 		{
 			Color c = colors[0].color;

@@ -38,7 +38,6 @@ namespace UnityEngine
 			return id;
 		}
 		public static void SetGlobalColor(string name, Color value) { globalColors[PropertyToID(name)] = value; }
-		public static Color GetGlobalColor(string name) { globalColors.TryGetValue(PropertyToID(name), out Color c); return c; }
 	}
 
 	public static class RenderSettings

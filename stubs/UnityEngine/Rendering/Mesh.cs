@@ -18,19 +18,13 @@ namespace UnityEngine
 		public Vector2[] uv2 { get { return Copy(uv1); } set { uv1 = Copy(value); } }
 		public Color[] colors { get { return Copy(cols); } set { cols = Copy(value); } }
 		public int[] triangles { get { return Copy(tris); } set { tris = Copy(value); } }
-		public Bounds bounds { get; private set; }
 
 		public void SetVertices(List<Vector3> inVertices) { verts = inVertices.ToArray(); }
 		public void SetTriangles(List<int> inTriangles, int submesh) { tris = inTriangles.ToArray(); }
 		public void MarkDynamic() { }
-		public void Clear() { verts = norms = new Vector3[0]; uv0 = uv1 = new Vector2[0]; cols = new Color[0]; tris = new int[0]; bounds = default(Bounds); }
+		public void Clear() { verts = norms = new Vector3[0]; uv0 = uv1 = new Vector2[0]; cols = new Color[0]; tris = new int[0]; }
 
-		public void RecalculateBounds()
-		{
-			Bounds b = verts.Length > 0 ? new Bounds(verts[0], Vector3.zero) : default(Bounds);
-			foreach (Vector3 v in verts) b.Encapsulate(v);
-			bounds = b;
-		}
+		public void RecalculateBounds() { }
 
 		// Each vertex gets the normalized sum of the normals of the faces that use it.
 		public void RecalculateNormals()
@@ -66,7 +60,6 @@ namespace UnityEngine
 			uv0 = hu ? u.ToArray() : new Vector2[0];
 			uv1 = hu2 ? u2.ToArray() : new Vector2[0];
 			cols = hc ? c.ToArray() : new Color[0];
-			RecalculateBounds();
 		}
 
 		static void Append<T>(List<T> into, T[] a, int count, T fill, ref bool any, Func<T, T> map)

@@ -3,7 +3,7 @@ using UnityEngine.Rendering;
 
 namespace UnityEngine.Rendering
 {
-	public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+	public enum ShadowCastingMode { Off, On }
 	public enum LightProbeUsage { Off = 0, BlendProbes = 1 }
 	public enum ReflectionProbeUsage { Off, BlendProbes }
 }

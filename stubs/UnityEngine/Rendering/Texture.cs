@@ -1,4 +1,4 @@
-// Stand-in for Unity's Texture, Texture2D, RenderTexture, Sprite, Graphics.Blit and ImageConversion (engine not available here): pixel buffers, no GPU.
+// Stand-in for Unity's Texture, Texture2D, RenderTexture, Sprite and ImageConversion (engine not available here): pixel buffers, no GPU.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -15,7 +15,7 @@ namespace UnityEngine
 		internal void Fill(Color32 c) { Array.Fill(pixels, c); }
 	}
 
-	public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGB24 = 3 }
 
 	public class Texture2D : Texture
 	{
@@ -24,7 +24,6 @@ namespace UnityEngine
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : base(width, height) { }
 
 		public Color32[] GetPixels32() { return (Color32[])pixels.Clone(); }
-		public void Apply() { }
 		// Copies from RenderTexture.active (rows counted from the bottom, as Unity does).
 		public void ReadPixels(Rect source, int destX, int destY)
 		{
@@ -45,18 +44,6 @@ namespace UnityEngine
 		public static RenderTexture active { get; set; }
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) { return new RenderTexture(width, height, depthBuffer); }
 		public static void ReleaseTemporary(RenderTexture temp) { }
-	}
-
-	public static class Graphics
-	{
-		// Scales the source into the destination (nearest pixel).
-		public static void Blit(Texture source, RenderTexture dest)
-		{
-			if (dest == null) return;
-			for (int y = 0; y < dest.height; y++)
-				for (int x = 0; x < dest.width; x++)
-					dest.pixels[y * dest.width + x] = source.pixels[y * source.height / dest.height * source.width + x * source.width / dest.width];
-		}
 	}
 
 	public class Sprite : Object { }
