@@ -30,8 +30,6 @@ namespace UnityEngine
 
 		public bool isPlaying { get { Sync(); return state == State.Playing; } }
 		public bool isStopped { get { Sync(); return state == State.Stopped; } }
-		public bool isPaused { get { Sync(); return state == State.Paused; } }
-		public int particleCount { get { return emitted; } }
 
 		public void Play(bool withChildren = true)
 		{
@@ -80,8 +78,6 @@ namespace UnityEngine
 			readonly ParticleSystem ps;
 			internal MainModule(ParticleSystem ps) { this.ps = ps; }
 			public float duration { get { return ps.m_Duration; } set { ps.m_Duration = value; } }
-			public bool loop { get { return ps.m_Loop; } set { ps.m_Loop = value; } }
-			public bool playOnAwake { get { return ps.m_PlayOnAwake; } set { ps.m_PlayOnAwake = value; } }
 			public MinMaxCurve startLifetime { get { return ps.m_Lifetime; } set { ps.m_Lifetime = value; } }
 			public MinMaxCurve startSpeed { get { return ps.m_Speed; } set { ps.m_Speed = value; } }
 			public MinMaxCurve startSize { get { return ps.m_Size; } set { ps.m_Size = value; } }
@@ -112,9 +108,8 @@ namespace UnityEngine
 
 		public struct Burst
 		{
-			public Burst(float time, short count) { this.time = time; this.count = count; }
+			public Burst(float time, short count) { this.time = time; }
 			public float time { get; set; }
-			public MinMaxCurve count { get; set; }
 		}
 
 		public struct MinMaxCurve
