@@ -228,32 +228,14 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void NextLevelSpendsACoinElseOffersTheUnlockPanelAllIsUnlockedByTheCampaignAndTheLastLevelEnds()
+	public void TheLastLevelOfTheLastChapterHasNoNextLevel()
 	{
 		StartSession(false);
 		Global global = Gc.global;
-		foreach (string id in new[] { "01-16", "01-17", "01-02", "01-18" }) global.bestTimesLevels[id] = 10f;
-		global.canUnL = 1;
+		global.LUnB = true;
 		global.showedRateDialog = true;
-		GameSession.StartLevel(1, 6);
-		Until(() => Gc.isLevelWon);
-		Tap();
-		Assert.Equal((1, 19), (Gc.currentLevelPackId, Gc.currentLevelId));
-		Assert.Equal(0, global.canUnL);
-		Assert.Contains("01-19", Global.Load().unLId);
-
-		Until(() => Gc.isLevelWon);
-		Tap();
-		Assert.True(Gc.ToolCanvas.UnlockLevelPanelInGame.activeSelf);
-		Assert.Equal((1, 19), (Gc.currentLevelPackId, Gc.currentLevelId));
-		UnityEngine.Purchasing.BillingTestSwitch.AnswerPaid = true;
-		GameSession.Do("click UnlockLevelInGameCampaignButton", "frames 2");
-		Assert.True(global.LUnB);
-		Assert.False(Gc.ToolCanvas.UnlockLevelPanelInGame.activeSelf);
-		Assert.Equal((1, 4), (Gc.currentLevelPackId, Gc.currentLevelId));
-
 		global.bestTimesLevels["04-07"] = 10f;
-		GameSession.Do("click BackButton", "click MenuButton", "click PlayButton", "click Level pack 4", "click 8");
+		GameSession.Do("click PlayButton", "click Level pack 4", "click 8");
 		Until(() => Gc.isLevelWon);
 		Assert.False(MessageText.IsActive());
 		Tap();

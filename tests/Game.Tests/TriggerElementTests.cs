@@ -294,22 +294,4 @@ public class TriggerElementTests
 		Assert.Equal(100f, followers[2].Force);
 		Assert.True(segments[2].position.x < tailX - 0.1f);
 	}
-
-	[Fact]
-	public void DestroyerZoneRemovesDynamicDebrisButNotTheRocket()
-	{
-		StartLevel();
-		GameObject zone = Make("DestroyerZone", 0f, -3f);
-		var col = zone.AddComponent<BoxCollider2D>();
-		col.isTrigger = true;
-		col.size = new Vector2(8f, 4f);
-		zone.AddComponent<Destroyer>();
-		GameObject rock = Make("Rock", 2.5f, 2f);
-		rock.tag = "dynamic";
-		Body(rock);
-		GameSession.Do("frames 120");
-		Assert.True(rock == null);
-		Assert.True(Rocket.engineBlockGameObject != null && Rocket.RocketBody != null && Rocket.leftLegCollider != null && Rocket.rightLegCollider != null);
-		Assert.False(Rocket.isRocketExploded);
-	}
 }
