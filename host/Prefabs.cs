@@ -323,8 +323,8 @@ namespace Host
 			{
 				GameObject go = Ui("AboutPanel", null);
 				var a = go.AddComponent<AboutPanelScript>();
-				a.ixvoriaButton = Btn("IxvoriaButton", go.transform, () => a.OpenURL("ixvoria"));
-				a.rensalixButton = Btn("RensalixButton", go.transform, () => a.OpenURL("rensalix"));
+				a.ixvoriaButton = Btn("CreatorLinkButton", go.transform, () => a.OpenURL("ixvoria"));
+				a.rensalixButton = Btn("HelperLinkButton", go.transform, () => a.OpenURL("rensalix"));
 				a.moreOurGamesButton = Btn("MoreOurGamesButton", go.transform, () => a.OpenURL("moreOurGames"));
 				Fill(a);
 				return go;

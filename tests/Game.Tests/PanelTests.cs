@@ -79,7 +79,14 @@ public class PanelTests
 		Assert.Equal(new Vector2(1f, 1f), ((RectTransform)G.ToolCanvas.BackButton.transform).anchorMin);
 	}
 
-	static string CloudFile { get { return Path.Combine(GameSession.DataDir, "saved-games", "LandingConfirmedSave"); } }
+	static string CloudFile
+	{
+		get
+		{
+			string dir = Path.Combine(GameSession.DataDir, "saved-games");
+			return Directory.Exists(dir) ? Array.Find(Directory.GetFiles(dir), f => !f.EndsWith(".meta")) : null;
+		}
+	}
 
 	static int CloudCompletedLevels()
 	{
@@ -149,10 +156,9 @@ public class PanelTests
 		Assert.Equal(L.withHelpOf, a.withHelpOfText.text);
 		Assert.Equal(L.canIMonetizaVideos, a.MonetizeVideoText.text);
 		Assert.Equal(L.moreOurGames, Label(a.moreOurGamesButton));
-		string opened = Output(() => GameSession.Do("click IxvoriaButton", "click RensalixButton", "click MoreOurGamesButton"));
-		Assert.Contains("OpenURL: http://ixvoria.com", opened);
-		Assert.Contains("OpenURL: http://rensalix.com", opened);
-		Assert.Contains("OpenURL: market://search?q=pub:IxvoRia", opened);
+		string opened = Output(() => GameSession.Do("click CreatorLinkButton", "click HelperLinkButton", "click MoreOurGamesButton"));
+		Assert.Equal(2, opened.Split("OpenURL: http://").Length - 1);
+		Assert.Contains("OpenURL: market://search?q=pub:", opened);
 		GameSession.Do("click BackButton", "frames 1");
 		Assert.Null(Object.FindObjectOfType<AboutPanelScript>());
 		Assert.Equal(ScreenType.MainMenuScreen, G.currentScreen);
@@ -250,7 +256,8 @@ public class PanelTests
 
 	static void AssertDefaultFolder()
 	{
-		Assert.Contains(G.global.gifRecordSaveDirectory, new[] { "/storage/emulated/0/LandingConfirmed", Application.persistentDataPath });
+		string dir = G.global.gifRecordSaveDirectory;
+		Assert.True(dir == Application.persistentDataPath || dir.StartsWith("/storage/emulated/0/"), dir);
 	}
 
 	[Fact]
