@@ -303,41 +303,43 @@ namespace Host
 			});
 		}
 
-		static GameObject UnlockLevelPanel()
+		// A panel prefab: its script on a UI object, wired by the caller, other fields filled with placeholders.
+		static GameObject Panel<T>(string name, System.Action<T, Transform> wire) where T : MonoBehaviour
 		{
 			return EngineLoop.CreateAsset(() =>
 			{
-				GameObject go = Ui("UnlockLevelPanel", null);
-				var p = go.AddComponent<UnlockLevelPanelScript>();
-				p.WatchVideoButton = Btn("UnlockWatchVideoButton", go.transform, p.WatchVideoButtonTouched);
-				p.UnlockCampaignButton = Btn("UnlockCampaignButton", go.transform, p.UnlockCampaignButtonTouched);
-				p.CancelButton = Btn("UnlockCancelButton", go.transform, p.CancelButtonTouched);
-				Fill(p);
+				GameObject go = Ui(name, null);
+				var panel = go.AddComponent<T>();
+				wire(panel, go.transform);
+				Fill(panel);
 				return go;
+			});
+		}
+
+		static GameObject UnlockLevelPanel()
+		{
+			return Panel<UnlockLevelPanelScript>("UnlockLevelPanel", (p, t) =>
+			{
+				p.WatchVideoButton = Btn("UnlockWatchVideoButton", t, p.WatchVideoButtonTouched);
+				p.UnlockCampaignButton = Btn("UnlockCampaignButton", t, p.UnlockCampaignButtonTouched);
+				p.CancelButton = Btn("UnlockCancelButton", t, p.CancelButtonTouched);
 			});
 		}
 
 		static GameObject AboutPanel()
 		{
-			return EngineLoop.CreateAsset(() =>
+			return Panel<AboutPanelScript>("AboutPanel", (a, t) =>
 			{
-				GameObject go = Ui("AboutPanel", null);
-				var a = go.AddComponent<AboutPanelScript>();
-				a.ixvoriaButton = Btn("CreatorLinkButton", go.transform, () => a.OpenURL("ixvoria"));
-				a.rensalixButton = Btn("HelperLinkButton", go.transform, () => a.OpenURL("rensalix"));
-				a.moreOurGamesButton = Btn("MoreOurGamesButton", go.transform, () => a.OpenURL("moreOurGames"));
-				Fill(a);
-				return go;
+				a.ixvoriaButton = Btn("CreatorLinkButton", t, () => a.OpenURL("ixvoria"));
+				a.rensalixButton = Btn("HelperLinkButton", t, () => a.OpenURL("rensalix"));
+				a.moreOurGamesButton = Btn("MoreOurGamesButton", t, () => a.OpenURL("moreOurGames"));
 			});
 		}
 
 		static GameObject SettingsPanel(GameObject about)
 		{
-			return EngineLoop.CreateAsset(() =>
+			return Panel<SettingsPanelScript>("SettingsPanel", (s, t) =>
 			{
-				GameObject go = Ui("SettingsPanel", null);
-				Transform t = go.transform;
-				var s = go.AddComponent<SettingsPanelScript>();
 				s.LanguageRuButton = Btn("LanguageRuButton", t, s.LanguageRuButtonTouched);
 				s.LanguageEnButton = Btn("LanguageEnButton", t, s.LanguageEnButtonTouched);
 				s.LanguageDeButton = Btn("LanguageDeButton", t, s.LanguageDeButtonTouched);
@@ -376,18 +378,13 @@ namespace Host
 				snap.AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
 				s.ScrollSnapContent = Ui("ScrollSnapContent", snap.transform);
 				s.AboutPanelPrefab = about;
-				Fill(s);
-				return go;
 			});
 		}
 
 		static GameObject WorkshopPanel()
 		{
-			return EngineLoop.CreateAsset(() =>
+			return Panel<WorkshopPanelScript>("WorkshopPanel", (w, t) =>
 			{
-				GameObject go = Ui("WorkshopPanel", null);
-				Transform t = go.transform;
-				var w = go.AddComponent<WorkshopPanelScript>();
 				w.usualSkinButton = Btn("UsualSkinButton", t, w.UsualSkinButtonTouched);
 				w.cosmicSkinButton = Btn("CosmicSkinButton", t, w.CosmicSkinButtonTouched);
 				w.telekineticSkinButton = Btn("TelekineticSkinButton", t, w.TelekineticSkinButtonTouched);
@@ -402,18 +399,13 @@ namespace Host
 				w.angelSkinText = Label(w.angelSkinButton);
 				w.BuySkinButton = Btn("BuySkinButton", t, w.BuySkinButtonClicked);
 				w.WatchVideoToTrySkinButton = Btn("WatchVideoToTrySkinButton", t, w.WatchVideoToTrySkinButtonClicked);
-				Fill(w);
-				return go;
 			});
 		}
 
 		static GameObject GifRecordPanel()
 		{
-			return EngineLoop.CreateAsset(() =>
+			return Panel<GifRecordPanelScript>("GifRecordPanel", (p, t) =>
 			{
-				GameObject go = Ui("GifRecordPanel", null);
-				Transform t = go.transform;
-				var p = go.AddComponent<GifRecordPanelScript>();
 				// Sliders hold the recorder's ranges and defaults, as the panel's inspector values.
 				p.RecordModeDropdown = Drop("RecordModeDropdown", t, p.RecordModeDropdownValueChangedHandler, "Continuous", "Non-continuous");
 				Btn("RecordModeHintButton", t, p.RecordModeHintButtonTouched);
@@ -431,46 +423,32 @@ namespace Host
 				p.RecordGifButton = Btn("RecordGifButton", t, p.RecordButtonTouched);
 				p.CancelButton = Btn("GifCancelButton", t, p.CancelButtonTouched);
 				p.OpenLastGifButton = Btn("OpenLastGifButton", t, p.OpenButtonTouched);
-				Fill(p);
-				return go;
 			});
 		}
 
 		static GameObject HardcorePanel()
 		{
-			return EngineLoop.CreateAsset(() =>
+			return Panel<HardcoreModeDescriptionPanelScript>("HardcoreModeDescriptionPanel", (p, t) =>
 			{
-				GameObject go = Ui("HardcoreModeDescriptionPanel", null);
-				var p = go.AddComponent<HardcoreModeDescriptionPanelScript>();
-				p.okButton = Btn("HardcoreOkButton", go.transform, p.OkButtonTouched);
-				Fill(p);
-				return go;
+				p.okButton = Btn("HardcoreOkButton", t, p.OkButtonTouched);
 			});
 		}
 
 		static GameObject RateGamePanel()
 		{
-			return EngineLoop.CreateAsset(() =>
+			return Panel<RateGamePanelScript>("RateGamePanel", (p, t) =>
 			{
-				GameObject go = Ui("RateGamePanel", null);
-				var p = go.AddComponent<RateGamePanelScript>();
-				p.RateGameButton = Btn("RateGameButton", go.transform, p.RateGameButtonTouched);
-				p.CancelButton = Btn("RateCancelButton", go.transform, p.CancelButtonTouched);
-				Fill(p);
-				return go;
+				p.RateGameButton = Btn("RateGameButton", t, p.RateGameButtonTouched);
+				p.CancelButton = Btn("RateCancelButton", t, p.CancelButtonTouched);
 			});
 		}
 
 		static GameObject FailedSettingsPanel()
 		{
-			return EngineLoop.CreateAsset(() =>
+			return Panel<FailedLoadSettingsPanelScript>("FailedLoadSettingsPanel", (p, t) =>
 			{
-				GameObject go = Ui("FailedLoadSettingsPanel", null);
-				var p = go.AddComponent<FailedLoadSettingsPanelScript>();
-				p.TryLoadAgainButton = Btn("TryLoadAgainButton", go.transform, p.TryLoadAgainButtonTouched);
-				p.CreateNewSettingsButton = Btn("CreateNewSettingsButton", go.transform, p.CreateNewSettingsButtonTouched);
-				Fill(p);
-				return go;
+				p.TryLoadAgainButton = Btn("TryLoadAgainButton", t, p.TryLoadAgainButtonTouched);
+				p.CreateNewSettingsButton = Btn("CreateNewSettingsButton", t, p.CreateNewSettingsButtonTouched);
 			});
 		}
 	}
