@@ -406,13 +406,13 @@ namespace Host
 		{
 			return Panel<GifRecordPanelScript>("GifRecordPanel", (p, t) =>
 			{
-				// Sliders hold the recorder's ranges and defaults, as the panel's inspector values.
+				// Sliders hold the recorder's ranges and start at their minimum, as a new slider does; the panel sets the saved values.
 				p.RecordModeDropdown = Drop("RecordModeDropdown", t, p.RecordModeDropdownValueChangedHandler, "Continuous", "Non-continuous");
 				Btn("RecordModeHintButton", t, p.RecordModeHintButtonTouched);
-				p.ResolutionSlider = Slide("ResolutionSlider", t, 0f, 6f, 2f, v => p.OnResolutionSliderValueChanged());
-				p.RecordTimeSlider = Slide("RecordTimeSlider", t, 1f, 60f, 3f, v => p.OnRecordTimeSliderValueChanged());
-				p.FPSSlider = Slide("FPSSlider", t, 1f, 30f, 24f, v => p.OnFPSSliderValueChanged());
-				p.CompressionQualitySlider = Slide("CompressionQualitySlider", t, 0f, 99f, 85f, v => p.OnCompressionQualitySliderValueChanged());
+				p.ResolutionSlider = Slide("ResolutionSlider", t, 0f, 6f, 0f, v => p.OnResolutionSliderValueChanged());
+				p.RecordTimeSlider = Slide("RecordTimeSlider", t, 1f, 60f, 1f, v => p.OnRecordTimeSliderValueChanged());
+				p.FPSSlider = Slide("FPSSlider", t, 1f, 30f, 1f, v => p.OnFPSSliderValueChanged());
+				p.CompressionQualitySlider = Slide("CompressionQualitySlider", t, 0f, 99f, 0f, v => p.OnCompressionQualitySliderValueChanged());
 				p.AutomaticallyExportToggle = Tgl("AutomaticallyExportToggle", t, on => p.OnAutomaticallyExportToggleChanged());
 				p.ShowRecordStatusToggle = Tgl("ShowRecordStatusToggle", t, on => p.OnShowStatusUIOverlayToggleChanged());
 				var path = Ui("ExportPathInputField", t).AddComponent<InputField>();

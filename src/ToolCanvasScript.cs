@@ -374,10 +374,13 @@ public class ToolCanvasScript : MonoBehaviour
 		MusicManager.instance.audioClick.Play();
 		PausePanel.SetActive(false);
 		UnlockLevelPanelInGame.SetActive(false);
+		gc.gma.OnRewardLevelPointReceived -= LoadNextLevelAfterUnlock;
+		gc.purchaser.OnUnlockCampaignBought -= LoadNextLevelAfterUnlock;
 		setLoadedLevelAndRocketActive(true);
 		gc.Timer.StopTimer();
 		gc.CloseTutorial();
 		gc.currentScreen = ScreenType.MainMenuScreen;
+		gc.Timer.PauseTimer(); // off the play screen the recording waits, as after the pause panel
 		gc.LoadLevel(gc.GetLevelMenuPrefab());
 		gc.SetCameraSize();
 		MusicManager.instance.setMusic(MusicManager.Music.Intro);

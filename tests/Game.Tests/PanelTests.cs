@@ -301,7 +301,11 @@ public class PanelTests
 			string folder = Path.Combine(GameSession.DataDir, "gifs"), blocker = Path.Combine(GameSession.DataDir, "blocker");
 			File.WriteAllText(blocker, "");
 			Global g = G.global;
-			GameSession.Do("click GifRecordButton", "frames 1", "click BackButton");
+			GameSession.Do("click GifRecordButton", "frames 1");
+			GifRecordPanelScript p = Object.FindObjectOfType<GifRecordPanelScript>();
+			Assert.EndsWith(": 24", p.FPSText.text);
+			Assert.EndsWith(": 85", p.CompressionQualityText.text);
+			GameSession.Do("click BackButton");
 			Assert.Equal((3, 24, 85), (g.gifRecordTime, g.gifRecordFPS, g.gifRecordCompressionQuality));
 			AssertDefaultFolder();
 
@@ -326,15 +330,15 @@ public class PanelTests
 	{
 		GameSession.Start();
 		string folder = Path.Combine(GameSession.DataDir, "gifs");
-		SetGif(GifRecordMode.NonContinuous, 0, 2, 10, false, folder);
-		G.global.bestTimesLevels["01-01"] = 10f;
+		SetGif(GifRecordMode.NonContinuous, 0, 6, 10, false, folder);
+		UnlockTests.CompleteChapterOne(5);
 		GameSession.Do("click GifRecordButton", "frames 1", "click RecordGifButton");
 		Moments.Recorder r = G.GetComponent<Moments.Recorder>();
 		GifRecordScript gif = G.GetComponent<GifRecordScript>();
 		Assert.Equal(Moments.RecorderState.WaitingToBeginRecord, r.State);
 		Assert.True(gif.reportText.gameObject.activeSelf);
 		GameSession.Do("click BackButton");
-		GameSession.StartLevel(1, 2);
+		GameSession.StartLevel(1, 6);
 		GameSession.Do("frames 80");
 		Assert.Equal(Moments.RecorderState.Recording, r.State);
 		GameSession.Do("click BackButton");
@@ -343,14 +347,24 @@ public class PanelTests
 		GameSession.Do("frames 60");
 		Assert.Equal(Moments.RecorderState.WaitingToContinueRecord, r.State);
 		Assert.Equal(frames, r.m_Frames.Count);
-		GameSession.Do("click ResumeButton", "frames 240");
+		// Won before a locked level, play is left by the unlock panel's Menu: the recording waits as well.
+		GameSession.Do("click ResumeButton", "frames 150", "touch 960 540", "frames 1", "release", "frames 2");
+		Assert.True(G.ToolCanvas.UnlockLevelPanelInGame.activeSelf);
+		Assert.Equal(Moments.RecorderState.Recording, r.State);
+		GameSession.Do("click UnlockLevelInGameMenuButton");
+		frames = r.m_Frames.Count;
+		GameSession.Do("frames 60");
+		Assert.Equal(Moments.RecorderState.WaitingToContinueRecord, r.State);
+		Assert.Equal(frames, r.m_Frames.Count);
+		GameSession.StartLevel(1, 2);
+		GameSession.Do("frames 360");
 		Assert.Equal(Moments.RecorderState.Paused, r.State);
-		Assert.Equal(20, r.m_Frames.Count);
+		Assert.Equal(60, r.m_Frames.Count);
 
 		GameSession.Do("click BackButton", "click MenuButton", "click GifRecordButton", "frames 1", "click ExportGifButton", "frames 1");
 		string file = Directory.GetFiles(folder, "*.gif").Single();
 		Sdcb.SimdCodecs.Gif.GifInfo info = Sdcb.SimdCodecs.Gif.GifDecoder.ReadInfo(File.ReadAllBytes(file));
-		Assert.Equal((20, 240, 135), (info.FrameCount, info.Width, info.Height));
+		Assert.Equal((60, 240, 135), (info.FrameCount, info.Width, info.Height));
 		Assert.NotNull(Sdcb.SimdCodecs.Gif.GifDecoder.Decode(File.ReadAllBytes(file)));
 		Assert.Contains(GameController.FirstLetterToUpper(L.gifHasBeenSaved), ToastText);
 		Assert.Contains("OpenURL: " + file, Output(() => GameSession.Do("click OpenLastGifButton")));

@@ -6,7 +6,7 @@ public class UnlockTests
 	static GameController G { get { return GameSession.Game; } }
 
 	// The first n levels of chapter 1, in play order, count as completed.
-	static void CompleteChapterOne(int n)
+	internal static void CompleteChapterOne(int n)
 	{
 		for (int i = 0; i < n; i++) G.global.bestTimesLevels[G.getResourceLabyrinthLevelName(1, G.levelPacksList[0].levelsList[i].id)] = 10f;
 	}
@@ -73,10 +73,15 @@ public class UnlockTests
 	}
 
 	[Fact]
-	public void LockedButReachableRowOpensItsUnlockPanel()
+	public void AfterLeavingTheInGameUnlockPanelByMenuALockedRowOpensItsOwnUnlockPanel()
 	{
 		GameSession.Start();
-		CompleteChapterOne(6);
+		CompleteChapterOne(5);
+		GameSession.StartLevel(1, 6);
+		WinAndTap();
+		Assert.True(G.ToolCanvas.UnlockLevelPanelInGame.activeSelf);
+		GameSession.Do("click UnlockLevelInGameMenuButton");
+		Assert.Equal(ScreenType.MainMenuScreen, G.currentScreen);
 		GameSession.Do("click PlayButton", "click Level pack 1", "click 7", "frames 1");
 		var panel = Object.FindObjectOfType<UnlockLevelPanelScript>();
 		Assert.Equal(ScreenType.LevelsScreen, G.currentScreen);
@@ -89,6 +94,7 @@ public class UnlockTests
 
 		GameSession.Do("click 7", "click UnlockWatchVideoButton", "frames 1");
 		Assert.Null(Object.FindObjectOfType<UnlockLevelPanelScript>());
+		Assert.Equal(ScreenType.LevelsScreen, G.currentScreen);
 		Assert.Equal(2, G.global.canUnL);
 		GameSession.Do("click 7");
 		Assert.Equal(ScreenType.PlayScreen, G.currentScreen);
