@@ -341,21 +341,23 @@ public class PanelTests
 		GameSession.StartLevel(1, 6);
 		GameSession.Do("frames 80");
 		Assert.Equal(Moments.RecorderState.Recording, r.State);
-		GameSession.Do("click BackButton");
-		int frames = r.m_Frames.Count;
-		Assert.InRange(frames, 1, 19);
-		GameSession.Do("frames 60");
-		Assert.Equal(Moments.RecorderState.WaitingToContinueRecord, r.State);
-		Assert.Equal(frames, r.m_Frames.Count);
+		// Off the play screen the recording waits: its frame count stands.
+		void LeaveAndAssertWaiting(string button)
+		{
+			GameSession.Do("click " + button);
+			int frames = r.m_Frames.Count;
+			GameSession.Do("frames 60");
+			Assert.Equal(Moments.RecorderState.WaitingToContinueRecord, r.State);
+			Assert.Equal(frames, r.m_Frames.Count);
+		}
+		LeaveAndAssertWaiting("BackButton");
+		Assert.InRange(r.m_Frames.Count, 1, 19);
 		// Won before a locked level, play is left by the unlock panel's Menu: the recording waits as well.
-		GameSession.Do("click ResumeButton", "frames 150", "touch 960 540", "frames 1", "release", "frames 2");
+		GameSession.Do("click ResumeButton");
+		UnlockTests.WinAndTap();
 		Assert.True(G.ToolCanvas.UnlockLevelPanelInGame.activeSelf);
 		Assert.Equal(Moments.RecorderState.Recording, r.State);
-		GameSession.Do("click UnlockLevelInGameMenuButton");
-		frames = r.m_Frames.Count;
-		GameSession.Do("frames 60");
-		Assert.Equal(Moments.RecorderState.WaitingToContinueRecord, r.State);
-		Assert.Equal(frames, r.m_Frames.Count);
+		LeaveAndAssertWaiting("UnlockLevelInGameMenuButton");
 		GameSession.StartLevel(1, 2);
 		GameSession.Do("frames 360");
 		Assert.Equal(Moments.RecorderState.Paused, r.State);

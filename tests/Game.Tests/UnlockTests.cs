@@ -11,7 +11,7 @@ public class UnlockTests
 		for (int i = 0; i < n; i++) G.global.bestTimesLevels[G.getResourceLabyrinthLevelName(1, G.levelPacksList[0].levelsList[i].id)] = 10f;
 	}
 
-	static void WinAndTap()
+	internal static void WinAndTap()
 	{
 		GameSession.Do("frames 150");
 		Assert.True(G.isLevelWon);
