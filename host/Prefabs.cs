@@ -290,9 +290,9 @@ namespace Host
 			return EngineLoop.CreateAsset(() =>
 			{
 				GameObject go = Ui("LevelRow", null);
+				go.AddComponent<Button>();
 				var row = go.AddComponent<LevelListItemScript>();
 				row.bckgImage = go.AddComponent<Image>();
-				go.AddComponent<Button>();
 				go.AddComponent<LayoutElement>().minHeight = 100f;
 				row.text1 = Txt("LevelRowTitle", go.transform);
 				row.text2 = Txt("LevelRowTime", go.transform);

@@ -285,6 +285,7 @@ public class FollowRocketScript : MonoBehaviour
                     }
                 else if(followMode == FollowMode.Object)
                 {
+                    if (followObject != null)
                     radius = ((Vector2)transform.position - (Vector2)followObject.position).magnitude;
                 }
                     else if(forceMode != ForceMode.Constant)

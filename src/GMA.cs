@@ -213,8 +213,9 @@ public class GMA : MonoBehaviour
                 LoadRewardBasedVideo();
                 if (OnShowVideoAdFailed != null)
                     OnShowVideoAdFailed();
+                // No video was shown, so no reward will come.
+                return false;
             }
-            // Returns true even when Show threw, after the failure event has been raised.
             return true;
         }
         
@@ -283,12 +284,12 @@ public class GMA : MonoBehaviour
     }
 
     /// <summary>
-    /// Preloads the next interstitial on the same object so ShowInterstitial can show it later.
+    /// Preloads the next interstitial on a new object (each one shows once) so ShowInterstitial can
+    /// show it later.
     /// </summary>
     private void HandleInterstitialAdClosed(object sender, EventArgs args)
     {        
-        AdRequest request = new AdRequest.Builder().Build();
-        interstitial.LoadAd(request);
+        LoadInterstitial();
 
         // The banner is hidden after every interstitial closes.
         SetBannerVisibility(false);

@@ -492,15 +492,16 @@ public class GameController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Awake loads the menu level before the singleton check. global can still be null at this
-	/// point, so GetRocketPrefab reads rocketSkin from it.
+	/// The first instance loads the menu level before the settings: global still holds its
+	/// defaults, so the usual rocket is built until doWhenSettingsFinallyLoaded recreates the saved
+	/// skin.
 	/// </summary>
 	void Awake () {
-		LoadLevel (GetLevelMenuPrefab());
-
-		// First instance only: sets up the singleton, settings, localization, levels and camera.
-		// Duplicates are destroyed below.
+		// First instance only: sets up the singleton, the menu level, settings, localization, levels
+		// and camera. Duplicates are destroyed below.
 		if (instance == null) {
+			LoadLevel (GetLevelMenuPrefab());
+
 			this.PrevTimeChecked=Time.time;
 
 			instance = this;
@@ -2434,10 +2435,11 @@ public class GameController : MonoBehaviour {
 		while(elapsed-delay<transitionTime)
 		{
 			elapsed=Time.realtimeSinceStartup-time;
-			// With transitionTime 0 the loop does not run and the size stays at its start value.
 			blurOptimized.blurSize=Mathf.Lerp(startBlurSize, finalBlurSize, (elapsed-delay)/transitionTime);
 			yield return null;
 		}
+		// With transitionTime 0 the loop does not run, so the final size is set here.
+		blurOptimized.blurSize=finalBlurSize;
 		
 		
 		if(!active)

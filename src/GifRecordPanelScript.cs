@@ -175,10 +175,12 @@ public class GifRecordPanelScript : MonoBehaviour {
         FPSSlider.minValue = gifRecordScript.MinFPS;
         FPSSlider.maxValue = gifRecordScript.MaxFPS;
         FPSSlider.value = GameController.instance.global.gifRecordFPS;
+        SetFPSSliderText();
 
         CompressionQualitySlider.minValue = gifRecordScript.MinCompressionQuality;
         CompressionQualitySlider.maxValue = gifRecordScript.MaxCompressionQuality;
         CompressionQualitySlider.value = GameController.instance.global.gifRecordCompressionQuality;
+        SetCompressionQualitySliderText();
     }
 
     public void SetSaveDirectoryInputField() {
@@ -371,6 +373,7 @@ public class GifRecordPanelScript : MonoBehaviour {
         SetRecordModeDropdown();
 
         SetSaveDirectoryInputField();
+        requiredGlobalSave = true;
 
     }
 

@@ -269,10 +269,9 @@ public class GifRecordScript : MonoBehaviour
 
     public void Save()
     {
-        m_Recorder.Save(GameController.instance.global.gifRecordSaveDirectory, Recorder.GenerateFileName());
-        // Progress is reset after starting the save; an early progress callback could be
-        // overwritten by this zero until the next callback arrives.
+        // Progress is reset before starting the save, so an early progress callback is kept.
         m_Progress = 0f;
+        m_Recorder.Save(GameController.instance.global.gifRecordSaveDirectory, Recorder.GenerateFileName());
     }
 
 

@@ -39,6 +39,8 @@ public class HUDFPS : MonoBehaviour
         // Real time ignores Time.timeScale, so measuring continues when timeScale slows or pauses
         // the game.
         float time = Time.realtimeSinceStartup;
+        // The first sample waits a frame, so its delta is not zero.
+        yield return null;
         while (true)
 		{
 			UpdateMethod(Time.realtimeSinceStartup - time);

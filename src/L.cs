@@ -667,10 +667,9 @@ public class L
 
         if (localizationXmlFile!=null)
         {
-            // A fresh dictionary keeps keys of a previously loaded language from lingering. It is
-            // assigned before parsing, so an exception below leaves strings partly filled while
-            // initialized and the static fields still reflect the earlier load.
-            strings = new Dictionary<string, string>();
+            // A fresh dictionary keeps keys of a previously loaded language from lingering. It
+            // replaces strings only after parsing, so an exception below keeps the earlier load.
+            var loaded = new Dictionary<string, string>();
             try
             {
                 // On an XDocument this matches only the root element, so the root must be named
@@ -686,8 +685,9 @@ public class L
                     // A duplicate name makes Add throw ArgumentException, and a missing name
                     // attribute gives a null reference. Either one fails the whole load. Value
                     // joins all nested text of the element.
-                    strings.Add(res.Attribute("name").Value, res.Value);
+                    loaded.Add(res.Attribute("name").Value, res.Value);
                 }
+                strings = loaded;
 
                 // Order matters: str checks initialized and reads lang_initialized, so both must
                 // be set before initStaticStrings.

@@ -92,8 +92,9 @@ public class LevelListItemScript : MonoBehaviour, IPointerClickHandler
 
 	public void OnPointerClick(PointerEventData eventData)
 	{
-		// Single click
-		if (eventData.clickCount == 1)
+		// Single click on a locked row; the button's onClick already calls OnClick for an
+		// interactable one.
+		if (eventData.clickCount == 1 && !button.IsInteractable())
 		{
 			OnClick ();
 			eventData.clickCount = 0;

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Single global message banner. The first instance to wake becomes the one the static methods
-/// drive.
+/// drive, until it is destroyed and another one wakes.
 /// </summary>
 public class MessageText : MonoBehaviour
 {
@@ -23,8 +23,9 @@ public class MessageText : MonoBehaviour
 
     public void init()
     {
-        // Later instances are ignored, so only the first Awake binds the statics.
-        if(!initialized)
+        // Later instances are ignored while the bound one lives; once it is destroyed (a scene
+        // reload), the next Awake binds the statics again.
+        if(!initialized || selfObj == null)
         {
             textObj = text;
             selfObj = gameObject;

@@ -36,7 +36,8 @@ public class Toast : MonoBehaviour
 	
 	public void init()
 	{
-		if (initialized == false)
+		// A destroyed toast (a scene reload) gives way to the next one that wakes.
+		if (initialized == false || selfObj == null)
 		{
 			imgComponents = GetComponentsInChildren<Image>();
 			
@@ -101,8 +102,8 @@ public class Toast : MonoBehaviour
 	
 	/// <summary>
 	/// Measures each frame with Time.realtimeSinceStartup, so the countdown and fade still run when
-	/// Time.timeScale is 0. The loop ends once timeLeft reaches zero or below, after the final
-	/// UpdateMethod call has set alpha to zero and cleared the text.
+	/// Time.timeScale is 0. The loop ends once timeLeft reaches zero or below (also when Hide has
+	/// zeroed it between frames); a last UpdateMethod call then sets alpha to zero and clears the text.
 	/// </summary>
 	private IEnumerator UpdateCoroutine()
 	{
@@ -115,6 +116,7 @@ public class Toast : MonoBehaviour
 			timeSinceStartup = Time.realtimeSinceStartup;
 			yield return null;
 		}
+		UpdateMethod(Time.realtimeSinceStartup - timeSinceStartup);
 	}
 	
 	public static void Hide(bool abilityToUnhide)
@@ -143,9 +145,9 @@ public class Toast : MonoBehaviour
 		{
 			hidden = false;
 			
-			// Above the fade window this ratio is greater than 1, so alpha is scaled past its
-			// initial value.
-			float alphaMult = timeLeft / timeForFade;
+			// Above the fade window the ratio is capped at 1, so alpha comes back to its initial
+			// value.
+			float alphaMult = Mathf.Min(timeLeft / timeForFade, 1.0f);
 			
 			imgComponents[0].color = new Color(imgComponents[0].color.r, imgComponents[0].color.g, imgComponents[0].color.b, initialBckgAlpha * alphaMult);
 			imgComponents[1].color = new Color(imgComponents[1].color.r, imgComponents[1].color.g, imgComponents[1].color.b, initialBckg2Alpha * alphaMult);

@@ -254,9 +254,6 @@ public class ToolCanvasScript : MonoBehaviour
 	/// </summary>
 	void LevelChosen(int levelPackId, int levelId)
 	{
-		// A row's click reaches both its click handler and its button; only the first one counts.
-		if(gc.currentScreen != ScreenType.LevelsScreen)
-			return;
 		string levelName = gc.getResourceLabyrinthLevelName(levelPackId, levelId);
 		if(!gc.global.LUnB && !gc.global.unLId.Contains(levelName))
 		{

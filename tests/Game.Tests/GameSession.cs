@@ -50,8 +50,6 @@ static class GameSession
 	// Statics the game and its services keep for the life of a process, as in one run of the app.
 	static void ResetStatics()
 	{
-		foreach (Type t in new[] { typeof(Toast), typeof(MessageText) })
-			t.GetField("initialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 		GPG.explicitSignInCall = false;
 		GameController.MSAAOverrideDisable = false;
 		object ads = GoogleMobileAds.Api.RewardBasedVideoAd.Instance;

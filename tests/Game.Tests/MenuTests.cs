@@ -69,7 +69,15 @@ public class MenuTests
 		Assert.Equal(L.completeEarlierLevels, Toast);
 		Assert.Equal(ScreenType.LevelsScreen, GameSession.Game.currentScreen);
 
-		GameSession.Do("key Escape down", "frames 1", "key Escape up", "click Level pack 2", "click 1", "frames 2");
+		GameSession.Do("key Escape down", "frames 1", "key Escape up", "click Level pack 2");
+		int calls = 0;
+		foreach (LevelListItemScript row in UnityEngine.Object.FindObjectsOfType<LevelListItemScript>())
+		{
+			LevelListItemScript.SingleClickCallback chosen = row.m_callbackSingleClick;
+			row.m_callbackSingleClick = (pack, id) => { calls++; chosen(pack, id); };
+		}
+		GameSession.Do("click 1", "frames 2");
+		Assert.Equal(1, calls);
 		Assert.Equal(ScreenType.PlayScreen, GameSession.Game.currentScreen);
 		Assert.Equal((2, 1), (GameSession.Game.currentLevelPackId, GameSession.Game.currentLevelId));
 		Assert.Equal(GameController.Background.Mars, GameSession.Game.activeBackground);

@@ -273,6 +273,12 @@ public class PanelTests
 			Assert.Equal(4f, p.RecordTimeSlider.value);
 			Assert.EndsWith(": 320 x 180", p.ResolutionText.text);
 			Assert.Equal(folder, p.ExportPathInputField.text);
+			GameSession.Do("click RecordModeHintButton");
+			Assert.StartsWith(L.continuousHint, ToastText);
+			Toast.Hide(false);
+			GameSession.Do("frames 1");
+			Assert.Equal("", ToastText);
+			Assert.Equal(0f, G.toast.text.color.a);
 			GameSession.Do("set RecordModeDropdown 1", "set ResolutionSlider 0", "set RecordTimeSlider 2", "set FPSSlider 10", "set CompressionQualitySlider 70",
 				"set AutomaticallyExportToggle on", "set ShowRecordStatusToggle off", "set ExportPathInputField " + other);
 			Assert.EndsWith(": 240 x 135", p.ResolutionText.text);

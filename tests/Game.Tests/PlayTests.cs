@@ -82,6 +82,7 @@ public class PlayTests
 		GameSession.StartLevel(1, 2);
 		Until(() => Gc.isLevelWon);
 		Assert.Contains(GameController.FirstLetterToUpper(L.brokenTimeRecord), Toast);
+		Assert.Equal(L.touchScreenNextLevel, Gc.messageText.text.text);
 		Assert.True(Gc.global.bestTimesLevels["01-16"] < first);
 		Tap();
 		Assert.Equal((1, 17), (Gc.currentLevelPackId, Gc.currentLevelId));
@@ -143,6 +144,8 @@ public class PlayTests
 		Assert.True(Gc.ToolCanvas.PausePanel.activeSelf);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.Equal(at, Gc.rocket.RocketBody.transform.position);
+		BlurOptimizedScript blur = Gc.GetComponent<BlurOptimizedScript>();
+		Assert.True(blur.enabled && blur.blurSize == Gc.BlurSizeDefault);
 		GameSession.Do("click ResumeButton", "frames 5");
 		Assert.False(Gc.ToolCanvas.PausePanel.activeSelf);
 		Assert.NotNull(Object.FindObjectOfType<TimerBlockyNumbers>());

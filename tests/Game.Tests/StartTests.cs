@@ -1,3 +1,4 @@
+using System.Linq;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,5 +20,17 @@ public class StartTests
 		Assert.Equal("1", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		Assert.Equal(ScreenType.MainMenuScreen, GameSession.Game.currentScreen);
 		Assert.True(GameSession.Game.ToolCanvas.PlayButton.gameObject.activeInHierarchy);
+	}
+
+	[Fact]
+	public void ASecondControllerGoesWithoutTouchingTheMenuLevelAndRocket()
+	{
+		GameSession.Start();
+		GameController gc = GameSession.Game;
+		Object.Instantiate(gc.gameObject);
+		EngineLoop.Frames(2);
+		Assert.Same(gc, Object.FindObjectsOfType<GameController>().Single());
+		Assert.Same(gc.loadedLevel, Object.FindObjectsOfType<LevelPrefabScript>().Single().gameObject);
+		Assert.Same(gc.rocket, Object.FindObjectsOfType<RocketScript>().Single());
 	}
 }

@@ -261,6 +261,25 @@ public class TriggerElementTests
 	}
 
 	[Fact]
+	public void ObjectFollowerPulledByForceHoldsItsCourseWithoutATarget()
+	{
+		StartLevel();
+		Rigidbody2D body = Body(Make("Follower", 4f, 5f));
+		body.gravityScale = 0f;
+		var follow = body.gameObject.AddComponent<FollowRocketScript>();
+		follow.followMode = FollowRocketScript.FollowMode.Object;
+		follow.followObject = Make("Target", 8f, 5f).transform;
+		follow.moveMode = FollowRocketScript.MoveMode.Force;
+		follow.TimeToGetFullForce = 0f;
+		GameSession.Do("frames 150");
+		Vector2 velocity = body.velocity;
+		Assert.True(velocity.x > 0f);
+		follow.followObject = null;
+		GameSession.Do("frames 30");
+		Assert.Equal(velocity, body.velocity);
+	}
+
+	[Fact]
 	public void DragonSplitIntoChainsEachChasingTheRocketWithForceByItsLength()
 	{
 		StartLevel();

@@ -45,8 +45,9 @@ namespace UnityEngine.EventSystems
 			while (t != null && t.GetComponent<IPointerClickHandler>() == null) t = t.parent;
 			if (t == null) return;
 			var data = new PointerEventData(this) { position = Input.mousePosition, clickCount = 1 };
-			foreach (IPointerClickHandler h in t.GetComponents<IPointerClickHandler>())
-				if (!(h is Behaviour b) || b.isActiveAndEnabled) h.OnPointerClick(data);
+			// The handlers are gathered first, so a handler that hides the object does not stop the others.
+			foreach (IPointerClickHandler h in System.Array.FindAll(t.GetComponents<IPointerClickHandler>(), h => !(h is Behaviour b) || b.isActiveAndEnabled))
+				h.OnPointerClick(data);
 		}
 	}
 }
