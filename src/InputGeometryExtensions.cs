@@ -55,14 +55,15 @@ public static class InputGeometryExtensions
     public static void AddRingAsHole(this InputGeometry geometry, IEnumerable<Point> points, int mark = 0)
     {
         int start = geometry.Count;
-        float x = 0, y = 0;
+        float y = 0, below = float.MinValue, above = float.MaxValue;
+        Point last = null;
 
         int n = 0;
         foreach (var p in points)
         {
-            x += p.X;
             y += p.Y;
             geometry.AddPoint(p.X, p.Y, p.Boundary, p.Attributes);
+            last = p;
             n++;
         }
 
@@ -70,8 +71,25 @@ public static class InputGeometryExtensions
         {
             geometry.AddSegment(start + i, start + (i + 1) % n, mark);
         }
-        // The hole seed is the vertex average: the square (0,0), (2,0), (2,2), (0,2) gives (1,1).
-        // An empty sequence gives 0/0, which is NaN.
-        geometry.AddHole(x / n, y / n);
+        // The hole seed is halfway between the two leftmost crossings of the ring with a level line,
+        // so it is inside even a C- or U-shaped ring, where the vertex average can fall in the gap.
+        // The line runs midway between the vertex heights next to the vertex average, so it meets
+        // no vertex: the square (0,0), (2,0), (2,2), (0,2) gives (1,1). A ring that no such line
+        // crosses twice (empty or flat) gets a NaN seed.
+        y /= n;
+        foreach (var p in points)
+        {
+            if (p.Y <= y && p.Y > below) below = p.Y;
+            if (p.Y > y && p.Y < above) above = p.Y;
+        }
+        y = (below + above) / 2;
+        var crossings = new List<float>();
+        foreach (var p in points)
+        {
+            if ((p.Y > y) != (last.Y > y)) crossings.Add(last.X + (y - last.Y) * (p.X - last.X) / (p.Y - last.Y));
+            last = p;
+        }
+        crossings.Sort();
+        geometry.AddHole(crossings.Count > 1 ? (crossings[0] + crossings[1]) / 2 : float.NaN, y);
     }
 }

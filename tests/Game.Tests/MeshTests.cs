@@ -99,7 +99,7 @@ public class MeshTests
 	}
 
 	[Fact]
-	public void DelaunayMeshCoversTheOutlineAndLeavesTheHoleEmpty()
+	public void DelaunayMeshCoversTheOutlineAndLeavesAUShapedHoleEmpty()
 	{
 		EngineLoop.Reset();
 		GameObject go = null;
@@ -114,17 +114,18 @@ public class MeshTests
 			var o = outline.AddComponent<PolygonCollider2D>();
 			o.points = new[] { new Vector2(-5, -5), new Vector2(5, -5), new Vector2(5, 5), new Vector2(-5, 5) };
 			var h = hole.AddComponent<PolygonCollider2D>();
-			h.points = new[] { new Vector2(-2, -2), new Vector2(2, -2), new Vector2(2, 2), new Vector2(-2, 2) };
+			h.points = new[] { new Vector2(-2, -2), new Vector2(2, -2), new Vector2(2, 2), new Vector2(1, 2),
+				new Vector2(1, -1), new Vector2(-1, -1), new Vector2(-1, 2), new Vector2(-2, 2) };
 			d.outlines = new[] { o };
 			d.holes = new[] { h };
 		});
 		EngineLoop.Frame();
 		Mesh mesh = go.GetComponent<MeshFilter>().sharedMesh;
-		Assert.Equal(84, Area(mesh), 2);
+		Assert.Equal(90, Area(mesh), 2);
 		for (int i = 0; i < mesh.triangles.Length; i += 3)
 		{
 			Vector2 c = Centroid(mesh, i);
-			Assert.False(Mathf.Abs(c.x) < 2 && Mathf.Abs(c.y) < 2, "triangle in the hole");
+			Assert.False(Mathf.Abs(c.x) < 2 && Mathf.Abs(c.y) < 2 && (Mathf.Abs(c.x) > 1 || c.y < -1), "triangle in the hole");
 		}
 		AllClockwise(mesh);
 		Assert.Contains(mesh.vertices, p => Mathf.Abs(p.x) < 4.9f && Mathf.Abs(p.y) < 4.9f && (Mathf.Abs(p.x) > 2.1f || Mathf.Abs(p.y) > 2.1f));
