@@ -224,6 +224,7 @@ public class DelaunayDemo : MonoBehaviour {
             outlinePolygons[i + outlines.Length] = new UPolygon();
             if (AddAdditionalPoints) {
                 outlinePolygonsBasic[i + outlines.Length] = new UPolygon();
+                outlinePolygonsBasic[i + outlines.Length].points = new Vector2[outlinesEdgeColliders[i].points.Length];
             }
             outlinePolygons[i + outlines.Length].points = new Vector2[outlinesEdgeColliders[i].points.Length];
             List<Point> pointsList = new List<Point>(outlinePolygons[i + outlines.Length].points.Length);

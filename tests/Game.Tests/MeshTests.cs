@@ -133,6 +133,29 @@ public class MeshTests
 	}
 
 	[Fact]
+	public void DelaunayMeshFillsAnEdgeColliderOutlineWithExtraEdgePoints()
+	{
+		EngineLoop.Reset();
+		GameObject go = null;
+		EngineLoop.Build(() =>
+		{
+			go = Make("rock", 0, 0);
+			go.AddComponent<MeshFilter>();
+			go.AddComponent<MeshRenderer>();
+			var d = go.AddComponent<DelaunayDemo>();
+			var o = Make("outline", 0, 0).AddComponent<EdgeCollider2D>();
+			o.transform.parent = go.transform;
+			o.points = new[] { new Vector2(-5, -5), new Vector2(5, -5), new Vector2(5, 5), new Vector2(-5, 5) };
+			d.outlinesEdgeColliders = new[] { o };
+			d.AdditionalPointsDistance = 1;
+		});
+		EngineLoop.Frame();
+		Mesh mesh = go.GetComponent<MeshFilter>().sharedMesh;
+		Assert.Equal(100, Area(mesh), 2);
+		Assert.Contains(mesh.vertices, p => Mathf.Abs(p.x) < 4.9f && Mathf.Abs(p.y) < 4.9f);
+	}
+
+	[Fact]
 	public void RocketBodyMeshIsACheckeredGridThatBreaksIntoPiecesSkippingClearCells()
 	{
 		EngineLoop.Reset();
