@@ -180,24 +180,19 @@ public class PolygonMeshExtrude : MonoBehaviour
 
     public Mesh combineMeshes(List<Mesh> meshes)
     {
-        // The object is moved to the origin for the duration of the combine so the merged mesh
-        // stays in local space; rotation and scale are still baked in.
-        Vector3 oldPosition = gameObject.transform.position;
-        gameObject.transform.position = Vector3.zero;
-
+        // Both meshes are built in local space from the collider's points, so they are merged
+        // unchanged; the renderer applies the object's position, rotation and scale once.
         CombineInstance[] combine = new CombineInstance[meshes.Count];
         int i = 0;
         foreach (Mesh msh in meshes)
         {
             combine[i].mesh = msh;
-            combine[i].transform = transform.localToWorldMatrix;
+            combine[i].transform = Matrix4x4.identity;
             i++;
         }
 
         Mesh mesh = new Mesh();
         mesh.CombineMeshes(combine);
-
-        gameObject.transform.position = oldPosition;
         return mesh;
     }
     

@@ -47,6 +47,8 @@ public class MeshTests
 		EngineLoop.Build(() =>
 		{
 			go = Make("water", 3, 3);
+			go.transform.rotation = Quaternion.Euler(0, 0, 90);
+			go.transform.localScale = new Vector3(2, 1, 1);
 			go.AddComponent<BoxCollider2D>().size = new Vector2(4, 2);
 			var s = go.AddComponent<PolygonMeshExtrude>();
 			s.material = NewMaterial();
