@@ -129,7 +129,8 @@ public class PolygonMeshExtrude : MonoBehaviour
 			for(int i = 0; i < filter.sharedMesh.triangles.Length; i++)
 			{
 				vertices[i] = filter.sharedMesh.vertices[filter.sharedMesh.triangles[i]];
-				uvs[i] = filter.sharedMesh.uv[filter.sharedMesh.triangles[i]];
+				// The extruded mesh alone has no UVs; its split vertices get zero UVs.
+				uvs[i] = filter.sharedMesh.uv.Length > 0 ? filter.sharedMesh.uv[filter.sharedMesh.triangles[i]] : Vector2.zero;
 				normals[i] = filter.sharedMesh.normals[filter.sharedMesh.triangles[i]];
 				triangles[i] = i;
 			}

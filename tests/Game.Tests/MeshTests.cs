@@ -69,6 +69,30 @@ public class MeshTests
 	}
 
 	[Fact]
+	public void PolygonMeshExtrudeGivesEachTriangleOfAnExtrudedOnlyMeshOneColour()
+	{
+		EngineLoop.Reset();
+		GameObject go = null;
+		EngineLoop.Build(() =>
+		{
+			go = Make("rock", 0, 0);
+			go.AddComponent<BoxCollider2D>().size = new Vector2(4, 2);
+			var s = go.AddComponent<PolygonMeshExtrude>();
+			s.material = NewMaterial();
+			s.createBasicMesh = false;
+			s.colorEachTriangleRandomColorOfTwo = true;
+			s.meshColor = Color.red;
+			s.meshColor2 = Color.blue;
+		});
+		EngineLoop.Frame();
+		Mesh mesh = go.GetComponent<MeshFilter>().sharedMesh;
+		Color[] c = mesh.colors;
+		Assert.Equal(mesh.triangles.Length, c.Length);
+		for (int i = 0; i < c.Length; i += 3)
+			Assert.True(c[i].Equals(c[i + 1]) && c[i].Equals(c[i + 2]), "triangle " + i / 3 + " has two colours");
+	}
+
+	[Fact]
 	public void TileMeshLaysPaddedTilesAcrossItsScaleAndRebuildsOnResize()
 	{
 		EngineLoop.Reset();
