@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -477,6 +478,14 @@ public class MeshCreateFromPoints : MonoBehaviour
                 arrayValuesPerNumber = 6;
             }
 
+            // A mesh left uncoloured (DontColor) has no vertex colours; its pieces are white, and
+            // none is taken for a hole.
+            Color[] meshColors = meshFilter.sharedMesh.colors;
+            if (meshColors.Length == 0)
+            {
+                meshColors = Enumerable.Repeat(Color.white, meshFilter.sharedMesh.vertices.Length).ToArray();
+            }
+
             // The paired mode assumes the triangle count is even and that each consecutive pair
             // forms a cell, which GenerateMesh's layout provides.
             for (int j = 0; j < meshFilter.sharedMesh.triangles.Length; j += arrayValuesPerNumber)
@@ -502,14 +511,14 @@ public class MeshCreateFromPoints : MonoBehaviour
                     tempIndices[4] = 4;
                     tempIndices[5] = 5;
                 }
-                tempColors[0] = meshFilter.sharedMesh.colors[meshFilter.sharedMesh.triangles[j]];
-                tempColors[1] = meshFilter.sharedMesh.colors[meshFilter.sharedMesh.triangles[j + 1]];
-                tempColors[2] = meshFilter.sharedMesh.colors[meshFilter.sharedMesh.triangles[j + 2]];
+                tempColors[0] = meshColors[meshFilter.sharedMesh.triangles[j]];
+                tempColors[1] = meshColors[meshFilter.sharedMesh.triangles[j + 1]];
+                tempColors[2] = meshColors[meshFilter.sharedMesh.triangles[j + 2]];
                 if (breakingMeshMode == BreakingMeshMode.BreakOnPairedTriangles)
                 {
-                    tempColors[3] = meshFilter.sharedMesh.colors[meshFilter.sharedMesh.triangles[j + 3]];
-                    tempColors[4] = meshFilter.sharedMesh.colors[meshFilter.sharedMesh.triangles[j + 4]];
-                    tempColors[5] = meshFilter.sharedMesh.colors[meshFilter.sharedMesh.triangles[j + 5]];
+                    tempColors[3] = meshColors[meshFilter.sharedMesh.triangles[j + 3]];
+                    tempColors[4] = meshColors[meshFilter.sharedMesh.triangles[j + 4]];
+                    tempColors[5] = meshColors[meshFilter.sharedMesh.triangles[j + 5]];
                 }
                 bool isCreatePiece = true;
                 // An alpha of exactly 0 on any corner marks the area as a hole, so no piece is

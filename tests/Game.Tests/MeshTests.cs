@@ -224,6 +224,25 @@ public class MeshTests
 	}
 
 	[Fact]
+	public void RocketBodyMeshLeftUncolouredBreaksIntoAPiecePerTriangle()
+	{
+		EngineLoop.Reset();
+		MeshCreateFromPoints body = null;
+		EngineLoop.Build(() =>
+		{
+			GameObject go = Make("body", 0, 0);
+			body = go.AddComponent<MeshCreateFromPoints>();
+			body.meshFilter = go.AddComponent<MeshFilter>();
+			body.meshRenderer = go.AddComponent<MeshRenderer>();
+			body.meshMaterial = NewMaterial();
+			body.CreatePoints();
+			body.colorizeMode = MeshCreateFromPoints.ColorizeMode.DontColor;
+		});
+		EngineLoop.Frame();
+		Assert.Equal(8, body.BreakMeshOnParts().Count);
+	}
+
+	[Fact]
 	public void SmoothGridColouringGivesEachGridPointOneColour()
 	{
 		EngineLoop.Reset();
