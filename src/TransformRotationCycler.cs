@@ -33,9 +33,9 @@ public class TransformRotationCycler : MonoBehaviour {
 		
 		float angle = startZAngle + evaluateWaveFunction();
 
-		// RotateAround adds this angle to the current rotation, so each update turns further
-		// instead of setting an absolute angle.
-		transform.RotateAround (pivotPoint.position, Vector3.forward, angle);
+		// RotateAround adds its angle to the current rotation, so it is given the step from the
+		// current angle; the object then swings about its start angle around the pivot.
+		transform.RotateAround (pivotPoint.position, Vector3.forward, angle - transform.eulerAngles.z);
 
 		lastTimeUpdated = Time.time;
 	}

@@ -31,7 +31,7 @@ public class VisualTests
 	}
 
 	[Fact]
-	public void RotationCyclerTurnsFurtherAroundItsPivotAtItsUpdateRate()
+	public void RotationCyclerSwingsAboutItsStartAngleAroundItsPivot()
 	{
 		EngineLoop.Reset();
 		GameObject go = null;
@@ -46,8 +46,10 @@ public class VisualTests
 			c.pivotPoint = Make("pivot", 0, 0).transform;
 		});
 		EngineLoop.Frames(100);
-		Assert.Equal(30, go.transform.eulerAngles.z, 2);
-		Near(Mathf.Cos(30 * Mathf.Deg2Rad), 0.5f, go.transform.position);
+		Assert.Equal(10, go.transform.eulerAngles.z, 2);
+		Near(Mathf.Cos(10 * Mathf.Deg2Rad), Mathf.Sin(10 * Mathf.Deg2Rad), go.transform.position);
+		EngineLoop.Frames(300);
+		Assert.Equal(350, go.transform.eulerAngles.z, 2);
 	}
 
 	[Fact]
