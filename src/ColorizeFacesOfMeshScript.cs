@@ -116,6 +116,8 @@ public class ColorizeFacesOfMeshScript : MonoBehaviour
         Mesh finalMesh = new Mesh();
         finalMesh.vertices = meshVerts;
         finalMesh.triangles = meshTris;
+        finalMesh.normals = mesh.normals;
+        finalMesh.uv = mesh.uv;
         finalMesh.colors = finalColors;
 
         GetComponent<MeshFilter>().mesh = finalMesh;
