@@ -65,6 +65,7 @@ public class LineRendererGravityAnimatedScript : MonoBehaviour {
 			lr.material.SetFloat ("_ColorAnimationIntensity", Mathf.Lerp (currentIntensity, targetIntensity, Mathf.Clamp01 ((Time.time - initialTime) / fadeInOutDuration)));
 			yield return null;
 		}
+		lr.material.SetFloat ("_ColorAnimationIntensity", targetIntensity);
 		
 		if (! activate) {
 			// The renderer is turned off only after fade-out finishes, so the line stays visible
