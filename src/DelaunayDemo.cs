@@ -364,6 +364,7 @@ public class DelaunayDemo : MonoBehaviour {
             }
         }
 
+        Destroy(mesh);
         mesh = new UnityEngine.Mesh();
 
         meshRepresentation = new TriangleNet.Mesh();
@@ -438,7 +439,7 @@ public class DelaunayDemo : MonoBehaviour {
                 vColors[i + 2] = color;
             }
         } else if(colorizeMode == ColorizeMode.ColorEachTriangleRandomColorOfTwoFromWeightedPairs) {
-            // With no pairs vColors stays null, and the gradient step below would then fail.
+            // With no pairs vColors stays null and the mesh is left uncoloured, as with DontColor.
             if (colorPairsWeighted == null || colorPairsWeighted.Length == 0) {
                 Debug.Log("colorPairsWeighted not constructed properly");
             } else {
@@ -460,7 +461,7 @@ public class DelaunayDemo : MonoBehaviour {
         
         
 
-        if (colorizeMode != ColorizeMode.DontColor) {
+        if (vColors != null) {
             if (UseHorizontalGradient) {
                 for (int i = 0; i < points.Count; i++) {
                     // The argument simplifies to (x - minX)/(maxX - minX), so 0 at the left edge
