@@ -129,7 +129,8 @@ public class PolygonMeshExtrude : MonoBehaviour
 			for(int i = 0; i < filter.sharedMesh.triangles.Length; i++)
 			{
 				vertices[i] = filter.sharedMesh.vertices[filter.sharedMesh.triangles[i]];
-				uvs[i] = filter.sharedMesh.uv[filter.sharedMesh.triangles[i]];
+				// The extruded mesh alone has no UVs; its split vertices get zero UVs.
+				uvs[i] = filter.sharedMesh.uv.Length > 0 ? filter.sharedMesh.uv[filter.sharedMesh.triangles[i]] : Vector2.zero;
 				normals[i] = filter.sharedMesh.normals[filter.sharedMesh.triangles[i]];
 				triangles[i] = i;
 			}
@@ -180,24 +181,19 @@ public class PolygonMeshExtrude : MonoBehaviour
 
     public Mesh combineMeshes(List<Mesh> meshes)
     {
-        // The object is moved to the origin for the duration of the combine so the merged mesh
-        // stays in local space; rotation and scale are still baked in.
-        Vector3 oldPosition = gameObject.transform.position;
-        gameObject.transform.position = Vector3.zero;
-
+        // Both meshes are built in local space from the collider's points, so they are merged
+        // unchanged; the renderer applies the object's position, rotation and scale once.
         CombineInstance[] combine = new CombineInstance[meshes.Count];
         int i = 0;
         foreach (Mesh msh in meshes)
         {
             combine[i].mesh = msh;
-            combine[i].transform = transform.localToWorldMatrix;
+            combine[i].transform = Matrix4x4.identity;
             i++;
         }
 
         Mesh mesh = new Mesh();
         mesh.CombineMeshes(combine);
-
-        gameObject.transform.position = oldPosition;
         return mesh;
     }
     

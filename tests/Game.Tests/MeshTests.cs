@@ -47,6 +47,8 @@ public class MeshTests
 		EngineLoop.Build(() =>
 		{
 			go = Make("water", 3, 3);
+			go.transform.rotation = Quaternion.Euler(0, 0, 90);
+			go.transform.localScale = new Vector3(2, 1, 1);
 			go.AddComponent<BoxCollider2D>().size = new Vector2(4, 2);
 			var s = go.AddComponent<PolygonMeshExtrude>();
 			s.material = NewMaterial();
@@ -64,6 +66,30 @@ public class MeshTests
 		Assert.Equal(-2.1f, v.Min(p => p.x), 3);
 		Assert.All(mesh.colors, c => Assert.Equal(Color.blue, c));
 		Near(3, 3, go.transform.position);
+	}
+
+	[Fact]
+	public void PolygonMeshExtrudeGivesEachTriangleOfAnExtrudedOnlyMeshOneColour()
+	{
+		EngineLoop.Reset();
+		GameObject go = null;
+		EngineLoop.Build(() =>
+		{
+			go = Make("rock", 0, 0);
+			go.AddComponent<BoxCollider2D>().size = new Vector2(4, 2);
+			var s = go.AddComponent<PolygonMeshExtrude>();
+			s.material = NewMaterial();
+			s.createBasicMesh = false;
+			s.colorEachTriangleRandomColorOfTwo = true;
+			s.meshColor = Color.red;
+			s.meshColor2 = Color.blue;
+		});
+		EngineLoop.Frame();
+		Mesh mesh = go.GetComponent<MeshFilter>().sharedMesh;
+		Color[] c = mesh.colors;
+		Assert.Equal(mesh.triangles.Length, c.Length);
+		for (int i = 0; i < c.Length; i += 3)
+			Assert.True(c[i].Equals(c[i + 1]) && c[i].Equals(c[i + 2]), "triangle " + i / 3 + " has two colours");
 	}
 
 	[Fact]
@@ -99,7 +125,7 @@ public class MeshTests
 	}
 
 	[Fact]
-	public void DelaunayMeshCoversTheOutlineAndLeavesTheHoleEmpty()
+	public void DelaunayMeshCoversTheOutlineAndLeavesAUShapedHoleEmpty()
 	{
 		EngineLoop.Reset();
 		GameObject go = null;
@@ -114,21 +140,45 @@ public class MeshTests
 			var o = outline.AddComponent<PolygonCollider2D>();
 			o.points = new[] { new Vector2(-5, -5), new Vector2(5, -5), new Vector2(5, 5), new Vector2(-5, 5) };
 			var h = hole.AddComponent<PolygonCollider2D>();
-			h.points = new[] { new Vector2(-2, -2), new Vector2(2, -2), new Vector2(2, 2), new Vector2(-2, 2) };
+			h.points = new[] { new Vector2(-2, -2), new Vector2(2, -2), new Vector2(2, 2), new Vector2(1, 2),
+				new Vector2(1, -1), new Vector2(-1, -1), new Vector2(-1, 2), new Vector2(-2, 2) };
 			d.outlines = new[] { o };
 			d.holes = new[] { h };
 		});
 		EngineLoop.Frame();
 		Mesh mesh = go.GetComponent<MeshFilter>().sharedMesh;
-		Assert.Equal(84, Area(mesh), 2);
+		Assert.Equal(90, Area(mesh), 2);
 		for (int i = 0; i < mesh.triangles.Length; i += 3)
 		{
 			Vector2 c = Centroid(mesh, i);
-			Assert.False(Mathf.Abs(c.x) < 2 && Mathf.Abs(c.y) < 2, "triangle in the hole");
+			Assert.False(Mathf.Abs(c.x) < 2 && Mathf.Abs(c.y) < 2 && (Mathf.Abs(c.x) > 1 || c.y < -1), "triangle in the hole");
 		}
 		AllClockwise(mesh);
 		Assert.Contains(mesh.vertices, p => Mathf.Abs(p.x) < 4.9f && Mathf.Abs(p.y) < 4.9f && (Mathf.Abs(p.x) > 2.1f || Mathf.Abs(p.y) > 2.1f));
 		Assert.All(mesh.colors, c => Assert.InRange(c.r, 0.8f, 1f));
+	}
+
+	[Fact]
+	public void DelaunayMeshFillsAnEdgeColliderOutlineWithExtraEdgePoints()
+	{
+		EngineLoop.Reset();
+		GameObject go = null;
+		EngineLoop.Build(() =>
+		{
+			go = Make("rock", 0, 0);
+			go.AddComponent<MeshFilter>();
+			go.AddComponent<MeshRenderer>();
+			var d = go.AddComponent<DelaunayDemo>();
+			var o = Make("outline", 0, 0).AddComponent<EdgeCollider2D>();
+			o.transform.parent = go.transform;
+			o.points = new[] { new Vector2(-5, -5), new Vector2(5, -5), new Vector2(5, 5), new Vector2(-5, 5) };
+			d.outlinesEdgeColliders = new[] { o };
+			d.AdditionalPointsDistance = 1;
+		});
+		EngineLoop.Frame();
+		Mesh mesh = go.GetComponent<MeshFilter>().sharedMesh;
+		Assert.Equal(100, Area(mesh), 2);
+		Assert.Contains(mesh.vertices, p => Mathf.Abs(p.x) < 4.9f && Mathf.Abs(p.y) < 4.9f);
 	}
 
 	[Fact]
@@ -171,6 +221,25 @@ public class MeshTests
 			Near(cx, cy, (Vector3)(outline.Aggregate((a, b) => a + b) / 4));
 			Assert.Equal(1, Area(piece.GetComponent<MeshFilter>().sharedMesh), 4);
 		}
+	}
+
+	[Fact]
+	public void RocketBodyMeshLeftUncolouredBreaksIntoAPiecePerTriangle()
+	{
+		EngineLoop.Reset();
+		MeshCreateFromPoints body = null;
+		EngineLoop.Build(() =>
+		{
+			GameObject go = Make("body", 0, 0);
+			body = go.AddComponent<MeshCreateFromPoints>();
+			body.meshFilter = go.AddComponent<MeshFilter>();
+			body.meshRenderer = go.AddComponent<MeshRenderer>();
+			body.meshMaterial = NewMaterial();
+			body.CreatePoints();
+			body.colorizeMode = MeshCreateFromPoints.ColorizeMode.DontColor;
+		});
+		EngineLoop.Frame();
+		Assert.Equal(8, body.BreakMeshOnParts().Count);
 	}
 
 	[Fact]
