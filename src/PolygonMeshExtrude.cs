@@ -181,8 +181,12 @@ public class PolygonMeshExtrude : MonoBehaviour
 
     public Mesh combineMeshes(List<Mesh> meshes)
     {
-        // Both meshes are built in local space from the collider's points, so they are merged
-        // unchanged; the renderer applies the object's position, rotation and scale once.
+        // The object is moved to the origin for the duration of the combine. Both meshes are built
+        // in local space from the collider's points, so they are merged unchanged; the renderer
+        // applies the object's position, rotation and scale once.
+        Vector3 oldPosition = gameObject.transform.position;
+        gameObject.transform.position = Vector3.zero;
+
         CombineInstance[] combine = new CombineInstance[meshes.Count];
         int i = 0;
         foreach (Mesh msh in meshes)
@@ -194,6 +198,8 @@ public class PolygonMeshExtrude : MonoBehaviour
 
         Mesh mesh = new Mesh();
         mesh.CombineMeshes(combine);
+
+        gameObject.transform.position = oldPosition;
         return mesh;
     }
     
