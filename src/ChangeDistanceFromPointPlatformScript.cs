@@ -150,6 +150,7 @@ public class ChangeDistanceFromPointPlatformScript : MonoBehaviour
     {
         waitForTrigger = true;
         finished = false;
+        isCurrentlyAscending = isAscending;
         // Re-running the init code resets position or target so the next activation starts the
         // path over, and speed ramps from zero again.
         StartInitStepCode();

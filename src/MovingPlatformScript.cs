@@ -141,6 +141,7 @@ public class MovingPlatformScript : MonoBehaviour {
 	{
 		waitForTrigger = true;
 		finished = false;
+		isCurrentlyAscending = isAscending;
 
 		// Puts the route back to its initial state and resets speed to zero, so the next
 		// activation accelerates again from rest.

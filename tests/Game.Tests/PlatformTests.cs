@@ -77,23 +77,43 @@ public class PlatformTests
 	{
 		EngineLoop.Reset();
 		MovingPlatformScript m = null;
-		GameObject engine = null;
+		GameObject engine = null, radial = null;
 		EngineLoop.Build(() =>
 		{
 			var trigger = Zone(10);
-			m = Mover(0, 0, MovingPlatformScript.Looping.None, Make("p0", 0, 0), Make("p1", 5, 0));
+			m = Mover(0, 0, MovingPlatformScript.Looping.StartMidEndMidStart, Make("p0", -1, 0), Make("p1", 0, 0), Make("p2", 1, 0));
+			m.InitStepIndex = 1;
 			m.ActivateTrigContEnterList = new List<TriggerContinuousScript> { trigger };
 			m.DeactivateTrigContExitList = new List<TriggerContinuousScript> { trigger };
+			radial = Make("radial", 0, 12);
+			radial.AddComponent<PlatformController>();
+			var c = radial.AddComponent<ChangeDistanceFromPointPlatformScript>();
+			c.Pivot = Make("pivot", 0, 10);
+			c.points = new List<GameObject> { Make("q0", 0, 11), Make("q1", 0, 12), Make("q2", 0, 13) };
+			c.InitStepIndex = 1;
+			c.startFromInitStepIndex = true;
+			c.speed = 1;
+			c.looping = ChangeDistanceFromPointPlatformScript.Looping.StartMidEndMidStart;
+			c.ActivateTrigContEnterList = new List<TriggerContinuousScript> { trigger };
+			c.DeactivateTrigContExitList = new List<TriggerContinuousScript> { trigger };
 			engine = Engine();
 		});
 		Run(1);
 		Near(0, 0, m.transform.position);
+		Near(0, 12, radial.transform.position);
 		engine.transform.position = new Vector3(10, 0, 0);
-		Run(1);
-		Assert.InRange(m.transform.position.x, 0.9f, 1f);
+		Run(1.5f);
+		Assert.InRange(m.transform.position.x, 0.5f, 0.6f);
+		Assert.InRange(radial.transform.position.y, 12.5f, 12.6f);
 		engine.transform.position = new Vector3(20, 0, 0);
-		Run(1);
+		Run(0.5f);
 		Near(0, 0, m.transform.position);
+		Near(0, 12, radial.transform.position);
+		// Left while heading back, the route starts again in its first direction.
+		engine.transform.position = new Vector3(10, 0, 0);
+		Run(0.5f);
+		Assert.InRange(m.transform.position.x, 0.4f, 0.5f);
+		Assert.InRange(radial.transform.position.y, 12.4f, 12.5f);
 	}
 
 	[Fact]
