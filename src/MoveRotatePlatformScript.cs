@@ -136,10 +136,10 @@ public class MoveRotatePlatformScript : MonoBehaviour
         {
             waitForTrigger = true;
         }
-        else
+        else if (!currentlyReverseOnTriggerDeactivate)
         {
-            // In reverse mode, deactivation flips direction instead of stopping. It also clears
-            // the finished flag so a non-looping platform can travel back.
+            // In reverse mode, deactivation flips direction instead of stopping, once until the next
+            // activation. It also clears the finished flag so a non-looping platform can travel back.
             isRotatingTowardsTargetAngle = !isRotatingTowardsTargetAngle;
             rotationSpeed *= ReverseOnTriggerDeactivateSpeedMultiplier;
             currentlyReverseOnTriggerDeactivate = true;

@@ -136,12 +136,14 @@ public class PlatformTests
 			s.ReverseOnTriggerDeactivateSpeedMultiplier = 2;
 			s.ActivateTrigContEnterList = new List<TriggerContinuousScript> { trigger };
 			s.DeactivateTrigContExitList = new List<TriggerContinuousScript> { trigger };
+			s.DeactivateTrigContEnterList = new List<TriggerContinuousScript> { Zone(30) };
 			engine = Engine();
 		});
 		Transform t = door.transform;
 		Run(0.5f);
 		Near(2, 0, t.position);
-		foreach (var (x, seconds, ex, ey) in new[] { (10f, 1.2f, 0f, 2f), (20f, 0.25f, 1.41f, 1.41f), (20f, 0.5f, 2f, 0f), (10f, 0.5f, 1.41f, 1.41f) })
+		// At x = 30 a second deactivation comes before the next activation: the door stays shut.
+		foreach (var (x, seconds, ex, ey) in new[] { (10f, 1.2f, 0f, 2f), (20f, 0.25f, 1.41f, 1.41f), (20f, 0.5f, 2f, 0f), (30f, 0.25f, 2f, 0f), (10f, 0.5f, 1.41f, 1.41f) })
 		{
 			engine.transform.position = new Vector3(x, 0, 0);
 			Run(seconds);
