@@ -48,6 +48,11 @@ public class TrapElementScript : MonoBehaviour
         moveRotatePlatformScripts = GetComponentsInChildren<MoveRotatePlatformScript>();
         rotatingPlatformScripts = GetComponentsInChildren<RotatingPlatformScript>();
 
+        if (!SetRotationSpeed)
+        {
+            return;
+        }
+
         foreach (var script in moveRotatePlatformScripts)
         {
             script.rotationSpeed = RotationSpeed;

@@ -294,11 +294,12 @@ public class PlatformTests
 	public void TrapElementGivesItsPlatformsOneRotationSpeedAndMoveTime()
 	{
 		EngineLoop.Reset();
-		GameObject turner = null, mover = null;
+		GameObject turner = null, mover = null, keeper = null;
 		EngineLoop.Build(() =>
 		{
 			GameObject trap = Make("trap", 0, 0);
 			var s = trap.AddComponent<TrapElementScript>();
+			s.SetRotationSpeed = true;
 			s.RotationSpeed = 45;
 			s.SetTimeToCalcSpeedForChangeDistance = true;
 			s.TimeToCalcSpeedForChangeDistance = 2;
@@ -314,6 +315,13 @@ public class PlatformTests
 			c.points = new List<GameObject> { Make("p0", 1, 0), Make("p1", 3, 0), Make("p2", 5, 0) };
 			c.startFromInitStepIndex = true;
 			c.SetTimeToCalcSpeedOnStart = true;
+			// A trap whose rotation-speed switch is off leaves its platform's own speed.
+			GameObject loose = Make("loose trap", 5, 0);
+			loose.AddComponent<TrapElementScript>();
+			keeper = Make("keeper", 5, 0);
+			keeper.transform.parent = loose.transform;
+			keeper.AddComponent<PlatformController>();
+			keeper.AddComponent<RotatingPlatformScript>().rotationSpeed = 90;
 		});
 		EngineLoop.Frame();
 		Near(0, 3, mover.transform.position);
@@ -321,6 +329,7 @@ public class PlatformTests
 		Near(0, 4, mover.transform.position);
 		Run(0.5f);
 		Assert.Equal(45, turner.transform.eulerAngles.z, 1);
+		Assert.Equal(90, keeper.transform.eulerAngles.z, 1);
 		Near(0, 5, mover.transform.position);
 	}
 
