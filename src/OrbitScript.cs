@@ -18,6 +18,7 @@ public class OrbitScript : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         //circular trajectory at initial speed
+		dir = target.transform.position - transform.position;
 		cross = Vector3.Cross(dir, Vector3.forward);
 		GetComponent<Rigidbody2D>().velocity = cross.normalized * speed;
     }

@@ -86,7 +86,7 @@ public class HazardTests
 	public void OrbitingBodyCirclesItsTargetAtItsDistance()
 	{
 		EngineLoop.Reset();
-		GameObject moon = null;
+		GameObject moon = null, free = null;
 		EngineLoop.Build(() =>
 		{
 			GameObject planet = Make("planet", 0, 0);
@@ -95,9 +95,19 @@ public class HazardTests
 			var o = moon.AddComponent<OrbitScript>();
 			o.target = planet.transform;
 			o.speed = 3;
+			// Without the circular-trajectory switch it keeps its own gravity; 3 holds it on the circle too.
+			GameObject far = Make("far planet", 10, 0);
+			free = Make("free moon", 13, 0);
+			free.AddComponent<Rigidbody2D>().gravityScale = 0;
+			var f = free.AddComponent<OrbitScript>();
+			f.target = far.transform;
+			f.speed = 3;
+			f.gravity = 3;
+			f.SetForceForCircularTrajectory = false;
 		});
 		Run(Mathf.PI / 2);
 		Near(0, 3, moon.transform.position, 0.15f);
+		Near(10, 3, free.transform.position, 0.15f);
 		Run(Mathf.PI * 1.5f);
 		Near(3, 0, moon.transform.position, 0.3f);
 	}
