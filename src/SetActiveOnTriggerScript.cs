@@ -55,6 +55,7 @@ public class SetActiveOnTriggerScript : MonoBehaviour {
 	void ActivateMethod(){
 		if(!isActivateActivated){
 			StopAllCoroutines();
+			isDeactivateActivated = false;
 			StartCoroutine(ActivateCoroutine(true));
 		}
 	}
@@ -62,6 +63,7 @@ public class SetActiveOnTriggerScript : MonoBehaviour {
 	void DeactivateMethod(){
 		if(!isDeactivateActivated){
 			StopAllCoroutines();
+			isActivateActivated = false;
 			StartCoroutine(ActivateCoroutine(false));
 		}
 	}

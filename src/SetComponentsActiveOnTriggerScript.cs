@@ -56,6 +56,7 @@ public class SetComponentsActiveOnTriggerScript : MonoBehaviour {
 	void ActivateMethod(){
 		if(!isActivateActivated){
 			StopAllCoroutines();
+			isDeactivateActivated = false;
 			StartCoroutine(ActivateCoroutine(true));
 		}
 	}
@@ -63,6 +64,7 @@ public class SetComponentsActiveOnTriggerScript : MonoBehaviour {
 	void DeactivateMethod(){
 		if(!isDeactivateActivated){
 			StopAllCoroutines();
+			isActivateActivated = false;
 			StartCoroutine(ActivateCoroutine(false));
 		}
 	}

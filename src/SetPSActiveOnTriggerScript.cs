@@ -54,6 +54,7 @@ public class SetPSActiveOnTriggerScript : MonoBehaviour {
 	void ActivateMethod(){
 		if(!isActivateActivated){
 			StopAllCoroutines();
+			isDeactivateActivated = false;
 			StartCoroutine(ActivateCoroutine(true));
 		}
 	}
@@ -61,6 +62,7 @@ public class SetPSActiveOnTriggerScript : MonoBehaviour {
 	void DeactivateMethod(){
 		if(!isDeactivateActivated){
 			StopAllCoroutines();
+			isActivateActivated = false;
 			StartCoroutine(ActivateCoroutine(false));
 		}
 	}

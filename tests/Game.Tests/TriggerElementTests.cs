@@ -121,6 +121,26 @@ public class TriggerElementTests
 		child.SetActive(false);
 		setActive.ActivateTrigContEnterList.Add(trigger);
 		setActive.DeactivateTrigContExitList.Add(trigger);
+		// Delayed elements: each enter or exit cancels the other kind's wait, and the latest wins.
+		var gate = Make("Gate", 10f, 10f).AddComponent<SetActiveOnTriggerScript>();
+		GameObject gatePart = Make("GatePart", 10f, 10f, gate.gameObject);
+		gatePart.SetActive(false);
+		var lamp = Make("Lamp", 10f, 10f).AddComponent<SetComponentsActiveOnTriggerScript>();
+		AudioSource hum = lamp.gameObject.AddComponent<AudioSource>();
+		hum.enabled = false;
+		var sparks = Make("Sparks", 10f, 10f).AddComponent<SetPSActiveOnTriggerScript>();
+		ParticleSystem ps = sparks.gameObject.AddComponent<ParticleSystem>();
+		ps.Stop();
+		sparks.psList = new[] { ps };
+		gate.delayActivateAfterTrigger = gate.delayDeactivateAfterTrigger = 0.5f;
+		gate.ActivateTrigContEnterList.Add(trigger);
+		gate.DeactivateTrigContExitList.Add(trigger);
+		lamp.delayActivateAfterTrigger = lamp.delayDeactivateAfterTrigger = 0.5f;
+		lamp.ActivateTrigContEnterList.Add(trigger);
+		lamp.DeactivateTrigContExitList.Add(trigger);
+		sparks.delayActivateAfterTrigger = sparks.delayDeactivateAfterTrigger = 0.5f;
+		sparks.ActivateTrigContEnterList.Add(trigger);
+		sparks.DeactivateTrigContExitList.Add(trigger);
 		GameSession.Do("frames 2");
 		Vector3 rocket = Rocket.engineBlockTransform.position, away = new Vector3(0f, 30f);
 		MoveTo(trigger, rocket);
@@ -129,6 +149,11 @@ public class TriggerElementTests
 		Assert.False(child.activeSelf);
 		MoveTo(trigger, rocket);
 		Assert.True(child.activeSelf);
+		GameSession.Do("frames 40");
+		Assert.True(gatePart.activeSelf && hum.enabled && ps.isPlaying);
+		MoveTo(trigger, away);
+		GameSession.Do("frames 40");
+		Assert.False(gatePart.activeSelf || hum.enabled || ps.isPlaying);
 	}
 
 	[Fact]
