@@ -190,9 +190,6 @@ public class FadingPlatformScript : MonoBehaviour
         Destroy(this.gameObject);
     }
 
-    /// <summary>
-    /// Only the discrete trigger lists are unsubscribed here.
-    /// </summary>
     void OnDestroy()
     {
         foreach (TriggerScript trStrip in triggerBecomeInteractableObjectScriptList)
@@ -208,6 +205,22 @@ public class FadingPlatformScript : MonoBehaviour
             if (trStrip != null)
             {
                 trStrip.m_callbackOnTrigger -= TriggerStartFading;
+            }
+        }
+
+        foreach (TriggerContinuousScript triC in TriggerStartFadingContEnterList)
+        {
+            if (triC != null)
+            {
+                triC.m_callbackOnTriggerEnter -= TriggerStartFading;
+            }
+        }
+
+        foreach (TriggerContinuousScript triC in TriggerStartFadingContExitList)
+        {
+            if (triC != null)
+            {
+                triC.m_callbackOnTriggerExit -= TriggerStartFading;
             }
         }
     }
