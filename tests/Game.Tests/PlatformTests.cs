@@ -77,23 +77,43 @@ public class PlatformTests
 	{
 		EngineLoop.Reset();
 		MovingPlatformScript m = null;
-		GameObject engine = null;
+		GameObject engine = null, radial = null;
 		EngineLoop.Build(() =>
 		{
 			var trigger = Zone(10);
-			m = Mover(0, 0, MovingPlatformScript.Looping.None, Make("p0", 0, 0), Make("p1", 5, 0));
+			m = Mover(0, 0, MovingPlatformScript.Looping.StartMidEndMidStart, Make("p0", -1, 0), Make("p1", 0, 0), Make("p2", 1, 0));
+			m.InitStepIndex = 1;
 			m.ActivateTrigContEnterList = new List<TriggerContinuousScript> { trigger };
 			m.DeactivateTrigContExitList = new List<TriggerContinuousScript> { trigger };
+			radial = Make("radial", 0, 12);
+			radial.AddComponent<PlatformController>();
+			var c = radial.AddComponent<ChangeDistanceFromPointPlatformScript>();
+			c.Pivot = Make("pivot", 0, 10);
+			c.points = new List<GameObject> { Make("q0", 0, 11), Make("q1", 0, 12), Make("q2", 0, 13) };
+			c.InitStepIndex = 1;
+			c.startFromInitStepIndex = true;
+			c.speed = 1;
+			c.looping = ChangeDistanceFromPointPlatformScript.Looping.StartMidEndMidStart;
+			c.ActivateTrigContEnterList = new List<TriggerContinuousScript> { trigger };
+			c.DeactivateTrigContExitList = new List<TriggerContinuousScript> { trigger };
 			engine = Engine();
 		});
 		Run(1);
 		Near(0, 0, m.transform.position);
+		Near(0, 12, radial.transform.position);
 		engine.transform.position = new Vector3(10, 0, 0);
-		Run(1);
-		Assert.InRange(m.transform.position.x, 0.9f, 1f);
+		Run(1.5f);
+		Assert.InRange(m.transform.position.x, 0.5f, 0.6f);
+		Assert.InRange(radial.transform.position.y, 12.5f, 12.6f);
 		engine.transform.position = new Vector3(20, 0, 0);
-		Run(1);
+		Run(0.5f);
 		Near(0, 0, m.transform.position);
+		Near(0, 12, radial.transform.position);
+		// Left while heading back, the route starts again in its first direction.
+		engine.transform.position = new Vector3(10, 0, 0);
+		Run(0.5f);
+		Assert.InRange(m.transform.position.x, 0.4f, 0.5f);
+		Assert.InRange(radial.transform.position.y, 12.4f, 12.5f);
 	}
 
 	[Fact]
@@ -116,12 +136,14 @@ public class PlatformTests
 			s.ReverseOnTriggerDeactivateSpeedMultiplier = 2;
 			s.ActivateTrigContEnterList = new List<TriggerContinuousScript> { trigger };
 			s.DeactivateTrigContExitList = new List<TriggerContinuousScript> { trigger };
+			s.DeactivateTrigContEnterList = new List<TriggerContinuousScript> { Zone(30) };
 			engine = Engine();
 		});
 		Transform t = door.transform;
 		Run(0.5f);
 		Near(2, 0, t.position);
-		foreach (var (x, seconds, ex, ey) in new[] { (10f, 1.2f, 0f, 2f), (20f, 0.25f, 1.41f, 1.41f), (20f, 0.5f, 2f, 0f), (10f, 0.5f, 1.41f, 1.41f) })
+		// At x = 30 a second deactivation comes before the next activation: the door stays shut.
+		foreach (var (x, seconds, ex, ey) in new[] { (10f, 1.2f, 0f, 2f), (20f, 0.25f, 1.41f, 1.41f), (20f, 0.5f, 2f, 0f), (30f, 0.25f, 2f, 0f), (10f, 0.5f, 1.41f, 1.41f) })
 		{
 			engine.transform.position = new Vector3(x, 0, 0);
 			Run(seconds);
@@ -272,11 +294,12 @@ public class PlatformTests
 	public void TrapElementGivesItsPlatformsOneRotationSpeedAndMoveTime()
 	{
 		EngineLoop.Reset();
-		GameObject turner = null, mover = null;
+		GameObject turner = null, mover = null, keeper = null;
 		EngineLoop.Build(() =>
 		{
 			GameObject trap = Make("trap", 0, 0);
 			var s = trap.AddComponent<TrapElementScript>();
+			s.SetRotationSpeed = true;
 			s.RotationSpeed = 45;
 			s.SetTimeToCalcSpeedForChangeDistance = true;
 			s.TimeToCalcSpeedForChangeDistance = 2;
@@ -292,6 +315,13 @@ public class PlatformTests
 			c.points = new List<GameObject> { Make("p0", 1, 0), Make("p1", 3, 0), Make("p2", 5, 0) };
 			c.startFromInitStepIndex = true;
 			c.SetTimeToCalcSpeedOnStart = true;
+			// A trap whose rotation-speed switch is off leaves its platform's own speed.
+			GameObject loose = Make("loose trap", 5, 0);
+			loose.AddComponent<TrapElementScript>();
+			keeper = Make("keeper", 5, 0);
+			keeper.transform.parent = loose.transform;
+			keeper.AddComponent<PlatformController>();
+			keeper.AddComponent<RotatingPlatformScript>().rotationSpeed = 90;
 		});
 		EngineLoop.Frame();
 		Near(0, 3, mover.transform.position);
@@ -299,6 +329,7 @@ public class PlatformTests
 		Near(0, 4, mover.transform.position);
 		Run(0.5f);
 		Assert.Equal(45, turner.transform.eulerAngles.z, 1);
+		Assert.Equal(90, keeper.transform.eulerAngles.z, 1);
 		Near(0, 5, mover.transform.position);
 	}
 
