@@ -7,6 +7,17 @@ public class MeshTests
 {
 	static Material NewMaterial() { return new Material((Shader)null); }
 
+	// A rocket body mesh script with its filter, renderer and material.
+	static MeshCreateFromPoints RocketBody()
+	{
+		GameObject go = Make("body", 0, 0);
+		var body = go.AddComponent<MeshCreateFromPoints>();
+		body.meshFilter = go.AddComponent<MeshFilter>();
+		body.meshRenderer = go.AddComponent<MeshRenderer>();
+		body.meshMaterial = NewMaterial();
+		return body;
+	}
+
 	// Front faces are clockwise (slivers of zero area pass).
 	static void AllClockwise(Mesh mesh)
 	{
@@ -190,11 +201,8 @@ public class MeshTests
 		int generated = 0;
 		EngineLoop.Build(() =>
 		{
-			go = Make("body", 0, 0);
-			body = go.AddComponent<MeshCreateFromPoints>();
-			body.meshFilter = go.AddComponent<MeshFilter>();
-			body.meshRenderer = go.AddComponent<MeshRenderer>();
-			body.meshMaterial = NewMaterial();
+			body = RocketBody();
+			go = body.gameObject;
 			body.points = new Vector3[9];
 			for (int i = 0; i < 9; i++) body.points[i] = new Vector3(i % 3 - 1, 1 - i / 3, 0);
 			body.colorizeMode = MeshCreateFromPoints.ColorizeMode.ColorQuadsInCheckersPatternColorOfTwo;
@@ -230,11 +238,7 @@ public class MeshTests
 		MeshCreateFromPoints body = null;
 		EngineLoop.Build(() =>
 		{
-			GameObject go = Make("body", 0, 0);
-			body = go.AddComponent<MeshCreateFromPoints>();
-			body.meshFilter = go.AddComponent<MeshFilter>();
-			body.meshRenderer = go.AddComponent<MeshRenderer>();
-			body.meshMaterial = NewMaterial();
+			body = RocketBody();
 			body.CreatePoints();
 			body.colorizeMode = MeshCreateFromPoints.ColorizeMode.DontColor;
 		});
@@ -249,11 +253,7 @@ public class MeshTests
 		MeshCreateFromPoints body = null;
 		EngineLoop.Build(() =>
 		{
-			GameObject go = Make("body", 0, 0);
-			body = go.AddComponent<MeshCreateFromPoints>();
-			body.meshFilter = go.AddComponent<MeshFilter>();
-			body.meshRenderer = go.AddComponent<MeshRenderer>();
-			body.meshMaterial = NewMaterial();
+			body = RocketBody();
 			body.widthCellsCount = 3;
 			body.points = new Vector3[12];
 			for (int i = 0; i < 12; i++) body.points[i] = new Vector3(i % 4, -(i / 4), 0);
