@@ -1138,7 +1138,7 @@ public class GameController : MonoBehaviour {
 							// Chapter 4 keeps its own landing site.
 							ParticleSystem landingSitePS = loadedLevel.GetComponent<LevelPrefabScript>().LandingSite.GetComponent<ParticleSystem>();
 							
-							GameObject landPMO = Instantiate(landingPSprefab, landingSitePS.transform.position, landingSitePS.transform.rotation) as GameObject;
+							GameObject landPMO = Instantiate(landingPSprefab, landingSitePS.transform.position, landingSitePS.transform.rotation);
 							ParticleSystem landingPS = landPMO.GetComponent<ParticleSystem>();							
 							
 							BoxCollider2D colInitial = landingSitePS.GetComponent<BoxCollider2D>();
@@ -1271,7 +1271,7 @@ public class GameController : MonoBehaviour {
 	
 	public void Start321Timer(bool onResume)
 	{
-		blockyTimer = (GameObject) Instantiate (BlockyNumbersTimerPrefab);
+		blockyTimer = Instantiate (BlockyNumbersTimerPrefab);
 		
 		UpdateCamera();
 		// The camera is placed first, so the countdown appears 5 units above the current view.
@@ -1450,12 +1450,12 @@ public class GameController : MonoBehaviour {
 		if(ToolCanvas.TutorialTouchPanel == null)
 		{
 			ToolCanvas.TutorialTouchPanel = 
-				Instantiate(ToolCanvas.prefabTutorialTouchPanel) as GameObject;
+				Instantiate(ToolCanvas.prefabTutorialTouchPanel);
 			ToolCanvas.TutorialTouchPanel.transform.SetParent(ToolCanvas.transform, false);
 			ToolCanvas.TutorialTouchPanel.transform.SetSiblingIndex(0);
 			
 			ToolCanvas.TutorialTouchPanel2 = 
-				Instantiate(ToolCanvas.prefabTutorialTouchPanel) as GameObject;
+				Instantiate(ToolCanvas.prefabTutorialTouchPanel);
 			ToolCanvas.TutorialTouchPanel2.transform.SetParent(ToolCanvas.transform, false);
 			ToolCanvas.TutorialTouchPanel2.transform.SetSiblingIndex(0);
 			ToolCanvas.TutorialTouchPanel2.SetActive(false);
@@ -1597,11 +1597,11 @@ public class GameController : MonoBehaviour {
 			LandingSite=null;
 		}
 		
-		loadedLevel = Instantiate(prefabOfLevel) as GameObject;
+		loadedLevel = Instantiate(prefabOfLevel);
 		
 		LevelPrefabScript lps=loadedLevel.GetComponent<LevelPrefabScript>();
 		RocketPosition = lps.RocketPosition;
-		rocket = (Instantiate(GetRocketPrefab(global.rocketSkin), RocketPosition.transform.position, Quaternion.identity) as GameObject).GetComponent<RocketScript>();
+		rocket = Instantiate(GetRocketPrefab(global.rocketSkin), RocketPosition.transform.position, Quaternion.identity).GetComponent<RocketScript>();
 		rocket.RocketStartPosition=RocketPosition.transform.position;
 		
 		LandingSite = lps.LandingSite;
@@ -1665,7 +1665,7 @@ public class GameController : MonoBehaviour {
 			rocket=null;
 		}
 		
-		rocket = (Instantiate(GetRocketPrefab(rocketType), RocketPosition.transform.position, Quaternion.identity) as GameObject).GetComponent<RocketScript>();
+		rocket = Instantiate(GetRocketPrefab(rocketType), RocketPosition.transform.position, Quaternion.identity).GetComponent<RocketScript>();
 		rocket.RocketStartPosition=RocketPosition.transform.position;
 	}
 	
