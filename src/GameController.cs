@@ -1138,8 +1138,8 @@ public class GameController : MonoBehaviour {
 							// Chapter 4 keeps its own landing site.
 							ParticleSystem landingSitePS = loadedLevel.GetComponent<LevelPrefabScript>().LandingSite.GetComponent<ParticleSystem>();
 							
-							GameObject landPMO = Instantiate(landingPSprefab, landingSitePS.transform.position, landingSitePS.transform.rotation);
-							ParticleSystem landingPS = landPMO.GetComponent<ParticleSystem>();							
+							GameObject landingPSObject = Instantiate(landingPSprefab, landingSitePS.transform.position, landingSitePS.transform.rotation);
+							ParticleSystem landingPS = landingPSObject.GetComponent<ParticleSystem>();							
 							
 							BoxCollider2D colInitial = landingSitePS.GetComponent<BoxCollider2D>();
 							BoxCollider2D col = landingPS.gameObject.GetComponent<BoxCollider2D>();
@@ -1150,10 +1150,10 @@ public class GameController : MonoBehaviour {
 							col.offset = new Vector2(colInitial.offset.x, addY);
 							
 							landingPS.SetEmissionRate(landingSitePS.GetEmissionRate());
-							landPMO.transform.parent = landingSitePS.transform.parent;
+							landingPSObject.transform.parent = landingSitePS.transform.parent;
 							landingPS.SetShapeRadius(col.size.x / 2);
 							
-							LandingSite = landPMO;
+							LandingSite = landingPSObject;
 							
 							// The old site is destroyed only after its values are copied, and the
 							// level script is pointed at the replacement.
@@ -1178,21 +1178,21 @@ public class GameController : MonoBehaviour {
 						// searched.
 						if (currentLevelPackId == 1 && currentLevelId == 5 )
 						{
-							HintScript RIGHTHintScript = Instantiate(UIHintPrefab).GetComponent<HintScript>();
-							RIGHTHintScript.Init();
-							RIGHTHintScript.transform.SetParent(UICanvasWorldSpace.transform, false);
+							HintScript rightHintScript = Instantiate(UIHintPrefab).GetComponent<HintScript>();
+							rightHintScript.Init();
+							rightHintScript.transform.SetParent(UICanvasWorldSpace.transform, false);
 							
-							RIGHTHintScript.SetPosition(new Vector3(-57f, -44f));
-							RIGHTHintScript.SetArrowPosition(HintScript.ArrowPosition.Left);
-							RIGHTHintScript.SetType(HintScript.Type.Good);
+							rightHintScript.SetPosition(new Vector3(-57f, -44f));
+							rightHintScript.SetArrowPosition(HintScript.ArrowPosition.Left);
+							rightHintScript.SetType(HintScript.Type.Good);
 							
-							HintScript LEFTtHintScript = Instantiate(UIHintPrefab).GetComponent<HintScript>();
-							LEFTtHintScript.Init();
-							LEFTtHintScript.transform.SetParent(UICanvasWorldSpace.transform, false);
+							HintScript leftHintScript = Instantiate(UIHintPrefab).GetComponent<HintScript>();
+							leftHintScript.Init();
+							leftHintScript.transform.SetParent(UICanvasWorldSpace.transform, false);
 							
-							LEFTtHintScript.SetPosition(new Vector3(352f, -44f));
-							LEFTtHintScript.SetArrowPosition(HintScript.ArrowPosition.Right);
-							LEFTtHintScript.SetType(HintScript.Type.Good);
+							leftHintScript.SetPosition(new Vector3(352f, -44f));
+							leftHintScript.SetArrowPosition(HintScript.ArrowPosition.Right);
+							leftHintScript.SetType(HintScript.Type.Good);
 							
 							
 							int triggerCount=0;
@@ -1204,12 +1204,12 @@ public class GameController : MonoBehaviour {
 									triggerCount++;
 									if(triggerCount==1)
 									{
-										DestroyOnTriggerScript dot = RIGHTHintScript.gameObject.AddComponent<DestroyOnTriggerScript>();
+										DestroyOnTriggerScript dot = rightHintScript.gameObject.AddComponent<DestroyOnTriggerScript>();
 										dot.triggerList.Add(child.gameObject.GetComponent<TriggerScript>());
 									}
 									else if(triggerCount==2)
 									{
-										DestroyOnTriggerScript dot = LEFTtHintScript.gameObject.AddComponent<DestroyOnTriggerScript>();
+										DestroyOnTriggerScript dot = leftHintScript.gameObject.AddComponent<DestroyOnTriggerScript>();
 										dot.triggerList.Add(child.gameObject.GetComponent<TriggerScript>());
 									}
 									
@@ -1870,9 +1870,9 @@ public class GameController : MonoBehaviour {
 				// always works in screen sides.
 				if(instance.global.controlsInverse)
 				{
-					bool switch1=left;
+					bool wasLeft=left;
 					left=right;
-					right=switch1;
+					right=wasLeft;
 				}
 				
 				rocket.setLeftThrust(left);
@@ -2653,9 +2653,9 @@ public class GameController : MonoBehaviour {
 			
 			Global.Save(global, true, true);
 			
-			int s1=0;
-			failedCountLevelsLD.TryGetValue(getResourceLabyrinthLevelName(levelPackId, levelId),out s1);
-			instance.gaLogEvent("Won(Level:FailCount)",getResourceLabyrinthLevelName(levelPackId, levelId),s1.ToString(),1);
+			int failCount=0;
+			failedCountLevelsLD.TryGetValue(getResourceLabyrinthLevelName(levelPackId, levelId),out failCount);
+			instance.gaLogEvent("Won(Level:FailCount)",getResourceLabyrinthLevelName(levelPackId, levelId),failCount.ToString(),1);
 			// A first completion returns false (not a new record) after logging the fail count.
 			return false;
 		}else
