@@ -1425,13 +1425,7 @@ public class GameController : MonoBehaviour {
 					else if(nextLevelPack.id == 4)
 						instance.SetBackground(Background.FourthChapter);
 					
-					bool loadingNextLevel=LoadLevel(nextLevelPack.id, nextLevel.id, true, false);
-					
-					
-					
-					
-					
-					return loadingNextLevel;
+					return LoadLevel(nextLevelPack.id, nextLevel.id, true, false);
 				}
 			}
 		}
@@ -1467,13 +1461,11 @@ public class GameController : MonoBehaviour {
 		
 		if(!instance.global.controlsInverse)
 		{
-			string message = L.touchLeftScreenLeftThrust;
-			MessageText.Show(message,false);
+			MessageText.Show(L.touchLeftScreenLeftThrust,false);
 		}
 		else
 		{
-			string message=L.touchLeftScreenRightThrust;
-			MessageText.Show(message,false);
+			MessageText.Show(L.touchLeftScreenRightThrust,false);
 		}
 	}
 
@@ -1488,13 +1480,11 @@ public class GameController : MonoBehaviour {
 				
 				if(!instance.global.controlsInverse)
 				{
-					string message=L.touchRightScreenRightThrust;
-					MessageText.Show(message,false);
+					MessageText.Show(L.touchRightScreenRightThrust,false);
 				}
 				else
 				{
-					string message=L.touchRightScreenLeftThrust;
-					MessageText.Show(message,false);
+					MessageText.Show(L.touchRightScreenLeftThrust,false);
 				}
 			}
 			else
@@ -1508,8 +1498,7 @@ public class GameController : MonoBehaviour {
 				ToolCanvas.TutorialTouchPanel.GetComponent<RectTransform>().localScale = new Vector2(0.4f, 1f);
 				ToolCanvas.TutorialTouchPanel2.GetComponent<RectTransform>().localScale = new Vector2(0.4f, 1f);
 				
-				string message=L.touchBothSidesTutorial;
-				MessageText.Show(message,false);
+				MessageText.Show(L.touchBothSidesTutorial,false);
 			}
 			else
 			if(currentTutorialStep == TutorialStep.CanTurnOnBothEngines)
@@ -1523,16 +1512,14 @@ public class GameController : MonoBehaviour {
 				//focus camera on landing site for a second
 				setCameraMovingToObject(LandingSite, cameraCloseUpSize);
 				
-				string message=L.landRocketHere;
-				MessageText.Show(message,false);
+				MessageText.Show(L.landRocketHere,false);
 			}
 			else
 			if(currentTutorialStep == TutorialStep.LandHereCameraClose)
 			{
 				currentTutorialStep = TutorialStep.LandHereCameraUsual;
 				
-				string message=L.landRocketLandingPlatform;
-				MessageText.Show(message,false);
+				MessageText.Show(L.landRocketLandingPlatform,false);
 				
 				cameraPadding=camerPaddingForRocket;
 				
