@@ -309,9 +309,7 @@ public class Global
 			// by the encoding anyway; only characters 32 to 255 are rotated.
 			string s = xDocGlobal.ToString(SaveOptions.DisableFormatting);		//get xml string
 
-      string encStr = EncDec(s, shift);							//encrypt xml strings
-
-			return encStr;
+			return EncDec(s, shift);							//encrypt xml strings
 		}
 		catch(Exception e)
 		{
@@ -351,9 +349,7 @@ public class Global
 			string filePathGlobal = XMLParser.getPath(filename);
 
 			// Any read error yields null, which ParseSaveString turns into null through its catch.
-			string encStr = File.ReadAllText(filePathGlobal);
-
-			return encStr;
+			return File.ReadAllText(filePathGlobal);
 		}
 		catch(Exception e)
 		{
