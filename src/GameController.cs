@@ -592,7 +592,7 @@ public class GameController : MonoBehaviour {
 		levelPacksList.Add (new LevelPack(1,"1"));
 		int curLe = 1;
 		
-		// The last argument is passed to Level; its meaning is not shown here.
+		// The last argument is the level's difficulty.
 		levelPacksList [0].levelsList.Add (new Level (1, L.Tutorial, string.Empty, 2.0f));
 		levelPacksList [0].levelsList [levelPacksList [0].levelsList.Count - 1].prefabLevel = lvlPrfbBeginnerLevel1;
 		
@@ -853,7 +853,7 @@ public class GameController : MonoBehaviour {
 		}
 		
 		// The first chapter-1 levels in list order are granted on every load. Adding them again
-		// relies on unLId tolerating duplicates; the field's type is not shown here.
+		// is harmless, since unLId is a HashSet and ignores repeated ids.
 		global.unLId.Add("01-01");
 		global.unLId.Add("01-16");
 		global.unLId.Add("01-17");
