@@ -193,7 +193,7 @@ public class RocketScript : MonoBehaviour
         }
         else
         {
-            rocketBodyMR.GetComponent<MeshCreateFromPoints>().onMeshGenerated += new MeshCreateFromPoints.OnMeshGenerated(onMeshGenerated);
+            rocketBodyMR.GetComponent<MeshCreateFromPoints>().onMeshGenerated += onMeshGenerated;
         }
 
 
@@ -205,17 +205,17 @@ public class RocketScript : MonoBehaviour
         // treated as a setup error and stops Start.
         if (LegSparkAutoDropPrefab != null)
         {
-            GameObject instaniatedLegSparkAutoDropPrefab;
-            instaniatedLegSparkAutoDropPrefab = Instantiate(LegSparkAutoDropPrefab);
-            instaniatedLegSparkAutoDropPrefab.transform.position = leftLegSparkAutoDropTrSt.position;
-            instaniatedLegSparkAutoDropPrefab.transform.SetParent(RocketBody.transform);
-            leftLegSparkAutoDropPS = instaniatedLegSparkAutoDropPrefab.GetComponent<ParticleSystem>();
+            GameObject leftLegSpark;
+            leftLegSpark = Instantiate(LegSparkAutoDropPrefab);
+            leftLegSpark.transform.position = leftLegSparkAutoDropTrSt.position;
+            leftLegSpark.transform.SetParent(RocketBody.transform);
+            leftLegSparkAutoDropPS = leftLegSpark.GetComponent<ParticleSystem>();
 
-            GameObject instaniatedLegSparkAutoDropPrefab2;
-            instaniatedLegSparkAutoDropPrefab2 = Instantiate(LegSparkAutoDropPrefab);
-            instaniatedLegSparkAutoDropPrefab2.transform.position = rightLegSparkAutoDropTrSt.position;
-            instaniatedLegSparkAutoDropPrefab2.transform.SetParent(RocketBody.transform);
-            rightLegSparkAutoDropPS = instaniatedLegSparkAutoDropPrefab2.GetComponent<ParticleSystem>();
+            GameObject rightLegSpark;
+            rightLegSpark = Instantiate(LegSparkAutoDropPrefab);
+            rightLegSpark.transform.position = rightLegSparkAutoDropTrSt.position;
+            rightLegSpark.transform.SetParent(RocketBody.transform);
+            rightLegSparkAutoDropPS = rightLegSpark.GetComponent<ParticleSystem>();
         }
         else
         {
@@ -468,30 +468,30 @@ public class RocketScript : MonoBehaviour
                         {
                             foreach (GameObject fireworksPrefab in fireworksPrefabsSpriteLights)
                             {
-                                var instFederation = Instantiate(fireworksPrefab);
-                                instFederation.transform.position = fireworksPosTransform.position;
-                                instFederation.transform.SetParent(RocketBody.transform);
-                                instFederation.GetComponent<FireworksAudioScript>().audioSource = MusicManager.instance.audioSourceFireworks;
+                                var firework = Instantiate(fireworksPrefab);
+                                firework.transform.position = fireworksPosTransform.position;
+                                firework.transform.SetParent(RocketBody.transform);
+                                firework.GetComponent<FireworksAudioScript>().audioSource = MusicManager.instance.audioSourceFireworks;
                             }
                         }
                         else
                         {
                             foreach (GameObject fireworksPrefab in fireworksPrefabs)
                             {
-                                var instFederation = Instantiate(fireworksPrefab);
-                                instFederation.transform.position = fireworksPosTransform.position;
-                                instFederation.transform.SetParent(RocketBody.transform);
-                                instFederation.GetComponent<FireworksAudioScript>().audioSource = MusicManager.instance.audioSourceFireworks;
+                                var firework = Instantiate(fireworksPrefab);
+                                firework.transform.position = fireworksPosTransform.position;
+                                firework.transform.SetParent(RocketBody.transform);
+                                firework.GetComponent<FireworksAudioScript>().audioSource = MusicManager.instance.audioSourceFireworks;
                             }
                         }
 
                         if (!GameController.instance.global.showedRateDialog)
                         {
-                            float tmp;
+                            float bestTime;
                             // The rate prompt appears at most once, and only after the player has
                             // a recorded time on the named level 1/19. The flag is saved right
                             // away so it survives a restart.
-                            bool checkTime = GameController.instance.global.bestTimesLevels.TryGetValue(GameController.instance.getResourceLabyrinthLevelName(1, 19), out tmp);
+                            bool checkTime = GameController.instance.global.bestTimesLevels.TryGetValue(GameController.instance.getResourceLabyrinthLevelName(1, 19), out bestTime);
                             if (checkTime)
                             {
                                 GameController.instance.ToolCanvas.ActivateRateGamePanel();
@@ -710,8 +710,8 @@ public class RocketScript : MonoBehaviour
         }
 
         explosion = Instantiate(prefabExplosion, RocketBody.transform.position, Quaternion.identity);
-        RocketCenterExplosionScript rcenolos = explosion.AddComponent<RocketCenterExplosionScript>();
-        rcenolos.powerOfExplosion = 250f;
+        RocketCenterExplosionScript centerExplosion = explosion.AddComponent<RocketCenterExplosionScript>();
+        centerExplosion.powerOfExplosion = 250f;
 
         // Steam parts already exist as disabled physics bodies and are switched on. Other skins
         // split their generated mesh into new pieces instead.
@@ -724,7 +724,7 @@ public class RocketScript : MonoBehaviour
                 col.sharedMaterial = rocketPartMaterial;
                 var rb = go.GetComponent<Rigidbody2D>();
                 rb.simulated = true;
-                rcenolos.collidersToAffect.Add(col);
+                centerExplosion.collidersToAffect.Add(col);
             }
         }
         else
@@ -746,15 +746,15 @@ public class RocketScript : MonoBehaviour
             {
                 var col = piece.GetComponent<Collider2D>();
                 col.sharedMaterial = rocketPartMaterial;
-                rcenolos.collidersToAffect.Add(col);
+                centerExplosion.collidersToAffect.Add(col);
             }
         }
 
 
         // The legs and engine block are pushed by the explosion as well as the body pieces.
-        rcenolos.collidersToAffect.Add(leftLegCollider);
-        rcenolos.collidersToAffect.Add(rightLegCollider);
-        rcenolos.collidersToAffect.Add(engineBlockCollider);
+        centerExplosion.collidersToAffect.Add(leftLegCollider);
+        centerExplosion.collidersToAffect.Add(rightLegCollider);
+        centerExplosion.collidersToAffect.Add(engineBlockCollider);
 
         burningWithSmokeObj2 = Instantiate(prefabBurningWithSmoke);
         burningWithSmokeObj2.GetComponent<FollowObject>().objectToFollow = engineBlockGameObject;
