@@ -181,13 +181,13 @@ public class RocketGeneratorScript : MonoBehaviour {
 
 	private void SetProgressBar () {
 		if (ProgressBarTransform != null) {
-			float PB = Mathf.Clamp01 (currentProgress);
+			float progress = Mathf.Clamp01 (currentProgress);
 			// At zero the whole scale is set to zero, which hides the bar fully instead of leaving
 			// a flat sliver.
-			if (PB == 0) {
+			if (progress == 0) {
 				ProgressBarTransform.localScale = Vector3.zero;
 			} else {
-				ProgressBarTransform.localScale = new Vector3 (PB, progressBarInitialLocalScaleY, progressBarInitialLocalScaleZ);
+				ProgressBarTransform.localScale = new Vector3 (progress, progressBarInitialLocalScaleY, progressBarInitialLocalScaleZ);
 			}
 		}
 	}
@@ -211,20 +211,20 @@ public class RocketGeneratorScript : MonoBehaviour {
 	}
 
 	private void CreatePrefab () {
-		GameObject gameObject = null;
+		GameObject rocket = null;
 		FollowRocketScript followRocketScript = null;
 		EnemyRocketScript enemyRocketScript = null;
 		
 		if (EnemyRocketPrefabObjectPoolMB != null) {
-			gameObject = EnemyRocketPrefabObjectPoolMB.GetObject();
-			if (gameObject != null) {
-				gameObject.transform.position = GenerationPlaceTransform.position;
-				gameObject.transform.rotation = GenerationPlaceTransform.rotation;
+			rocket = EnemyRocketPrefabObjectPoolMB.GetObject();
+			if (rocket != null) {
+				rocket.transform.position = GenerationPlaceTransform.position;
+				rocket.transform.rotation = GenerationPlaceTransform.rotation;
 
-				followRocketScript = gameObject.GetComponent<FollowRocketScript> ();
-				enemyRocketScript = gameObject.GetComponent<EnemyRocketScript> ();
+				followRocketScript = rocket.GetComponent<FollowRocketScript> ();
+				enemyRocketScript = rocket.GetComponent<EnemyRocketScript> ();
 
-				TrailRenderer[] trailRenderers = gameObject.GetComponentsInChildren<TrailRenderer> ();
+				TrailRenderer[] trailRenderers = rocket.GetComponentsInChildren<TrailRenderer> ();
 				foreach (TrailRenderer trailRenderer in trailRenderers) {
 					// A pooled rocket still has its old trail, so the trail is cleared to avoid a
 					// streak from its last position.
@@ -240,11 +240,11 @@ public class RocketGeneratorScript : MonoBehaviour {
 				followRocketScript.Start ();
 			}
 		}
-		if (gameObject == null) {
-			gameObject = Instantiate<GameObject>(EnemyRocketPrefab, GenerationPlaceTransform.position, GenerationPlaceTransform.rotation);
+		if (rocket == null) {
+			rocket = Instantiate<GameObject>(EnemyRocketPrefab, GenerationPlaceTransform.position, GenerationPlaceTransform.rotation);
 
-			followRocketScript = gameObject.GetComponent<FollowRocketScript>();
-			enemyRocketScript = gameObject.GetComponent<EnemyRocketScript>();
+			followRocketScript = rocket.GetComponent<FollowRocketScript>();
+			enemyRocketScript = rocket.GetComponent<EnemyRocketScript>();
 
 			SetRocketForceSpeedValues (followRocketScript);
 		}
@@ -257,7 +257,7 @@ public class RocketGeneratorScript : MonoBehaviour {
 		enemyRocketScript.explosionSecondObjectPool = EnemyRocketExplosionSecondPrefabObjectPool;
 		enemyRocketScript.ParentForCreateOnDeathPrefabs = ParentForRocketExplosionObjects;
 
-		gameObject.transform.parent = loadedLevelTransform;
+		rocket.transform.parent = loadedLevelTransform;
 
 		
 
@@ -347,8 +347,8 @@ public class RocketGeneratorScript : MonoBehaviour {
 		SetOccupied(false);
 	}
 
-	private void SetOccupied (bool var) {
-		occupied = var;
+	private void SetOccupied (bool value) {
+		occupied = value;
 		SetTelekineticPS ();
 	}
 }
