@@ -70,17 +70,17 @@ public class FadingPlatformScript : MonoBehaviour
         else
         {
             waitForTriggerBecomeInteractable = true;
-            foreach (TriggerScript trStrip in triggerBecomeInteractableObjectScriptList)
+            foreach (TriggerScript trigger in triggerBecomeInteractableObjectScriptList)
             {
-                trStrip.m_callbackOnTrigger += TriggerBecomeInteractable;
+                trigger.m_callbackOnTrigger += TriggerBecomeInteractable;
             }
         }
 
         if (triggerStartFadingObjectScriptList != null && triggerStartFadingObjectScriptList.Count > 0)
         {
-            foreach (TriggerScript trStrip in triggerStartFadingObjectScriptList)
+            foreach (TriggerScript trigger in triggerStartFadingObjectScriptList)
             {
-                trStrip.m_callbackOnTrigger += TriggerStartFading;
+                trigger.m_callbackOnTrigger += TriggerStartFading;
             }
         }
 
@@ -192,19 +192,19 @@ public class FadingPlatformScript : MonoBehaviour
 
     void OnDestroy()
     {
-        foreach (TriggerScript trStrip in triggerBecomeInteractableObjectScriptList)
+        foreach (TriggerScript trigger in triggerBecomeInteractableObjectScriptList)
         {
-            if (trStrip != null)
+            if (trigger != null)
             {
-                trStrip.m_callbackOnTrigger -= TriggerBecomeInteractable;
+                trigger.m_callbackOnTrigger -= TriggerBecomeInteractable;
             }
         }
 
-        foreach (TriggerScript trStrip in triggerStartFadingObjectScriptList)
+        foreach (TriggerScript trigger in triggerStartFadingObjectScriptList)
         {
-            if (trStrip != null)
+            if (trigger != null)
             {
-                trStrip.m_callbackOnTrigger -= TriggerStartFading;
+                trigger.m_callbackOnTrigger -= TriggerStartFading;
             }
         }
 
