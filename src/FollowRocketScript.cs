@@ -129,9 +129,9 @@ public class FollowRocketScript : MonoBehaviour
         {
             waitForTrigger = true;
 
-            foreach (TriggerScript trStrip in ActivateTriggerList)
+            foreach (TriggerScript trigger in ActivateTriggerList)
             {
-                trStrip.m_callbackOnTrigger += TriggerActivate;
+                trigger.m_callbackOnTrigger += TriggerActivate;
             }
 
             foreach (TriggerContinuousScript triC in ActivateTrigContEnterList)
@@ -145,9 +145,9 @@ public class FollowRocketScript : MonoBehaviour
         }
 
         // Deactivate lists are used without a null check, unlike the activate lists.
-        foreach (TriggerScript trStrip in DeactivateTriggerList)
+        foreach (TriggerScript trigger in DeactivateTriggerList)
         {
-            trStrip.m_callbackOnTrigger += TriggerDeactivate;
+            trigger.m_callbackOnTrigger += TriggerDeactivate;
         }
 
         foreach (TriggerContinuousScript triC in DeactivateTrigContEnterList)
@@ -234,27 +234,27 @@ public class FollowRocketScript : MonoBehaviour
 				if (delayLeft > 0)
 					return;
 			}
-			Vector2 point = Vector2.zero;
-			Vector2 initialPoint = Vector2.zero;
+			Vector2 direction = Vector2.zero;
+			Vector2 targetDirection = Vector2.zero;
 			switch (followMode) {
 			case FollowMode.Rocket:
 				//prejdeny smercik
-				point = GameController.instance.rocket.RocketBody.transform.position - transform.position;
+				direction = GameController.instance.rocket.RocketBody.transform.position - transform.position;
 				break;
 			case FollowMode.RocketOpposite:
 				//prejdeny smercik
-				point = transform.position - GameController.instance.rocket.RocketBody.transform.position;
+				direction = transform.position - GameController.instance.rocket.RocketBody.transform.position;
 				break;
             case FollowMode.Object:
                     if (followObject != null)
-                    point = followObject.position - transform.position;
+                    direction = followObject.position - transform.position;
                     else
                     {
-                        point = Vector2.zero;
+                        direction = Vector2.zero;
                     }
 				break;
 			case FollowMode.ObjectOnStart:
-				point = initialDirVec;
+				direction = initialDirVec;
 				break;
 			default:
 				throw new System.NotImplementedException ("Not implemented follow mode: " + followMode);
@@ -264,10 +264,10 @@ public class FollowRocketScript : MonoBehaviour
             {
                 if (followMode == FollowMode.Rocket || followMode == FollowMode.Object)
                 {
-                    initialPoint = point;
+                    targetDirection = direction;
                     // With rotation on, movement follows ForwardDirectionObject's heading rather
                     // than the target, and the target vector is kept for turning.
-                    point = ForwardDirectionObject.position - transform.position;
+                    direction = ForwardDirectionObject.position - transform.position;
                 }
             }
                 
@@ -334,10 +334,10 @@ public class FollowRocketScript : MonoBehaviour
                 }
 
                 // Scaled by fixedDeltaTime, so Force is an amount per second rather than per step.
-                rb2D.AddForce(point.normalized * currentForceTemp * coef * Time.fixedDeltaTime);
+                rb2D.AddForce(direction.normalized * currentForceTemp * coef * Time.fixedDeltaTime);
                     break;
                 case MoveMode.Impulse:
-                    rb2D.AddForce(point.normalized * currentForce, ForceMode2D.Impulse);
+                    rb2D.AddForce(direction.normalized * currentForce, ForceMode2D.Impulse);
                     // An impulse is applied once, then the object waits for the next activation.
                     TriggerDeactivate();
                     break;
@@ -352,9 +352,9 @@ public class FollowRocketScript : MonoBehaviour
                     currentSpeed = Mathf.Clamp(currentSpeed + initialSpeed * Time.fixedDeltaTime / TimeToGetFullSpeed, 0, initialSpeed);
                 }
 
-                // A zero point vector normalizes to zero, so a missing followObject leaves it
+                // A zero direction vector normalizes to zero, so a missing followObject leaves it
                 // still.
-                rb2D.MovePosition((Vector2)transform.position + point.normalized * currentSpeed * Time.fixedDeltaTime);
+                rb2D.MovePosition((Vector2)transform.position + direction.normalized * currentSpeed * Time.fixedDeltaTime);
                     break;
                 default:
                     throw new System.NotImplementedException("Not implemented move mode: " + moveMode);
@@ -364,12 +364,12 @@ public class FollowRocketScript : MonoBehaviour
             {
                 if (followMode == FollowMode.Rocket || followMode == FollowMode.Object)
                 {
-                    float angle1 = Mathf.Atan2(initialPoint.y, initialPoint.x) * Mathf.Rad2Deg;
+                    float targetAngle = Mathf.Atan2(targetDirection.y, targetDirection.x) * Mathf.Rad2Deg;
                     Vector2 diff = ForwardDirectionObject.position - transform.position;
-                    float angle2 = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg - transform.rotation.eulerAngles.z;
+                    float forwardAngle = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg - transform.rotation.eulerAngles.z;
                     // Rotates so the forward object's direction lines up with the target, easing
                     // at currentRotateSpeed per second.
-                    Quaternion qTo = Quaternion.AngleAxis(angle1 - angle2, Vector3.forward);
+                    Quaternion qTo = Quaternion.AngleAxis(targetAngle - forwardAngle, Vector3.forward);
                     Quaternion quat = Quaternion.Slerp(transform.rotation, qTo, currentRotateSpeed * Time.fixedDeltaTime);
                     rb2D.MoveRotation(quat.eulerAngles.z);
                 }
@@ -380,14 +380,14 @@ public class FollowRocketScript : MonoBehaviour
 				//check wheter to follow ocket or object
 				Transform toFollow = followMode == FollowMode.Object ? followObject : GameController.instance.rocket.RocketBody.transform;
 
-				Vector3 vel = followMode == FollowMode.Object ? Vector3.zero : (Vector3)GameController.instance.rocket.velocityVec;
+				Vector3 targetVelocity = followMode == FollowMode.Object ? Vector3.zero : (Vector3)GameController.instance.rocket.velocityVec;
 
 
 				//get positions
 				currentPosition = transform.position;
 
 				// Movement since the previous fixed step; it bends the curve near this object.
-				Vector3 vel2 = currentPosition - previousPosition;
+				Vector3 ownVelocity = currentPosition - previousPosition;
 
 				previousPosition = currentPosition;
 
@@ -396,10 +396,10 @@ public class FollowRocketScript : MonoBehaviour
 				// Four points of the curve, from target to this object; velocities times 15 set
 				// the bend.
 				LRGrAnim.curve.points [0] = toFollow.position;
-                LRGrAnim.curve.points[1] = (toFollow.position + vel * stretchConst);
+                LRGrAnim.curve.points[1] = (toFollow.position + targetVelocity * stretchConst);
 
 
-				LRGrAnim.curve.points [2] = transform.position + vel2 * stretchConst;
+				LRGrAnim.curve.points [2] = transform.position + ownVelocity * stretchConst;
 				LRGrAnim.curve.points [3] = transform.position;
                 
                 //opposite direction
@@ -410,7 +410,7 @@ public class FollowRocketScript : MonoBehaviour
                     LRGrAnim.curve.points[0] = transform.position;
                     LRGrAnim.curve.points[1] = transform.position;
 
-                    LRGrAnim.curve.points[2] = toFollow.position + vel * stretchConst;
+                    LRGrAnim.curve.points[2] = toFollow.position + targetVelocity * stretchConst;
                     LRGrAnim.curve.points[3] = toFollow.position;
                 }
         	}
