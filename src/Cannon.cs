@@ -26,7 +26,7 @@ public class Cannon : MonoBehaviour
         // intervals round up to the fixed timestep.
         if (Time.time > nextShotTime)
         {
-            GameObject newProjectile = Instantiate(projectilePrefab, projectileSpawn.position, projectileSpawn.rotation) as GameObject;
+            GameObject newProjectile = Instantiate(projectilePrefab, projectileSpawn.position, projectileSpawn.rotation);
 
             // In the first level pack, projectiles get the ambient material and a white tint. The
             // prefab must have a SpriteRenderer, plus a Rigidbody2D in every pack.
