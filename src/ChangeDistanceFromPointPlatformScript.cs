@@ -271,7 +271,7 @@ public class ChangeDistanceFromPointPlatformScript : MonoBehaviour
             // is clamped to 0..speed.
             currentSpeed = Mathf.Clamp(currentSpeed + speed * deltaTime / TimeToGetFullSpeed, 0, speed);
         }
-        float deltaTimeCalc = currentSpeed * deltaTime;
+        float stepDistance = currentSpeed * deltaTime;
         currentDistanceFromPivot = ((Vector2)(Pivot.transform.position - (controller.currentPosition + controller.deltaPivotVector))).magnitude;
         currentDistanceFromPivotToNextPoint = ((Vector2)(Pivot.transform.position - objectToMove.transform.position)).magnitude;
 
@@ -280,7 +280,7 @@ public class ChangeDistanceFromPointPlatformScript : MonoBehaviour
         currentPosition = controller.currentPosition + controller.deltaPivotVector;
         // When this frame's travel overshoots the waypoint, the platform stops exactly on it and
         // the leftover distance is spent recursively on the next leg.
-        if (deltaTimeCalc > deltaToNextPoint)
+        if (stepDistance > deltaToNextPoint)
         {
             CalculateDirectionVector();
             controller.currentPosition = new Vector3(currentPosition.x - controller.deltaPivotVector.x + directionVec.x * deltaToNextPoint,
@@ -299,18 +299,18 @@ public class ChangeDistanceFromPointPlatformScript : MonoBehaviour
                     return;
                 }
             }
-            deltaTimeCalc -= deltaToNextPoint;
+            stepDistance -= deltaToNextPoint;
 
             // The leftover distance is converted back to time so the next call can reapply
-            // acceleration; currentSpeed must be non-zero here, which holds because deltaTimeCalc
+            // acceleration; currentSpeed must be non-zero here, which holds because stepDistance
             // exceeded a non-negative distance.
-            Move(deltaTimeCalc / currentSpeed);
+            Move(stepDistance / currentSpeed);
         }
         else
         {
             CalculateDirectionVector();
-            controller.currentPosition = new Vector3(currentPosition.x - controller.deltaPivotVector.x + directionVec.x * deltaTimeCalc,
-                currentPosition.y - controller.deltaPivotVector.y + directionVec.y * deltaTimeCalc, controller.currentPosition.z);
+            controller.currentPosition = new Vector3(currentPosition.x - controller.deltaPivotVector.x + directionVec.x * stepDistance,
+                currentPosition.y - controller.deltaPivotVector.y + directionVec.y * stepDistance, controller.currentPosition.z);
             controller.positionChanged = true;
         }
 
