@@ -121,9 +121,9 @@ public class DeltaElementScript : MonoBehaviour {
 		// Rotation speed goes to a separate set of child scripts, looked up only when this flag is
 		// set.
 		if (SetRotationAngleSpeed) {
-			MoveRotatePlatformScript[] MoveRotatePlatformScripts = GetComponentsInChildren<MoveRotatePlatformScript> ();
-			foreach (MoveRotatePlatformScript MoveRotatePlatformScript in MoveRotatePlatformScripts) {
-				MoveRotatePlatformScript.rotationSpeed = RotationAngleSpeed;
+			MoveRotatePlatformScript[] moveRotateScripts = GetComponentsInChildren<MoveRotatePlatformScript> ();
+			foreach (MoveRotatePlatformScript moveRotateScript in moveRotateScripts) {
+				moveRotateScript.rotationSpeed = RotationAngleSpeed;
 			}
 		}
 
