@@ -18,9 +18,9 @@ public class DragonEnemyScript : MonoBehaviour
         // The head pulls the whole body. Example: 5 bodies × 100 gives a force of 500.
         FollowRocketScriptArray[0].Force = RB2DArray.Length * ForcePerEachDragonSegment;
 
-        foreach (var FollowRocketScript in FollowRocketScriptArray)
+        foreach (var followRocketScript in FollowRocketScriptArray)
         {
-            FollowRocketScript.RotateSpeed = RotateSpeed;
+            followRocketScript.RotateSpeed = RotateSpeed;
         }
         activeJoints = FixedJoint2DArray.Length - 1;
     }
