@@ -55,7 +55,7 @@ public class PlatformController : MonoBehaviour
     public bool positionChanged;
     [HideInInspector]
     public bool angleChanged;
-    bool setCurrentPositionAndAngleCount;
+    bool currentPositionAndAngleSet;
 
     /// <summary>
     /// Lists are refilled from the attached components here, so anything assigned in the Inspector
@@ -121,14 +121,14 @@ public class PlatformController : MonoBehaviour
     /// </summary>
     public void setCurrentPositionAndAngleAtStart()
     {
-        if (setCurrentPositionAndAngleCount == false)
+        if (currentPositionAndAngleSet == false)
         {
             currentPosition = transform.position;
             currentAngleZ = transform.rotation.eulerAngles.z;
 
             calculateDeltaPivot();
 
-            setCurrentPositionAndAngleCount = true;
+            currentPositionAndAngleSet = true;
         }
     }
 
