@@ -16,14 +16,14 @@ public class DestroyOnCollisionEnterScript : MonoBehaviour {
 
         if(prefabsCreateOnDeath != null) {
             foreach (var prefab in prefabsCreateOnDeath) {
-                GameObject createdEffectFirst = Instantiate(prefab, transform.position, Quaternion.identity);
+                GameObject createdEffect = Instantiate(prefab, transform.position, Quaternion.identity);
                 // Effects are parented to the loaded level so they are cleared with it rather than
                 // with this object.
-                createdEffectFirst.transform.parent = GameController.instance.loadedLevel.transform;
-                AudioSource audioSourceFirst = createdEffectFirst.GetComponent<AudioSource>();
-                if(audioSourceFirst != null) {
-                    audioSourceFirst.pitch = Random.Range(0.92f,1.08f);
-                    audioSourceFirst.Play();
+                createdEffect.transform.parent = GameController.instance.loadedLevel.transform;
+                AudioSource effectAudioSource = createdEffect.GetComponent<AudioSource>();
+                if(effectAudioSource != null) {
+                    effectAudioSource.pitch = Random.Range(0.92f,1.08f);
+                    effectAudioSource.Play();
                 }
             }
         }

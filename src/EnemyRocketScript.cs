@@ -25,24 +25,24 @@ public class EnemyRocketScript : MonoBehaviour {
         if (prefabsCreateOnDeath != null) {
             for (int i = 0; i < prefabsCreateOnDeath.Length; i++) {
                 GameObject prefab = prefabsCreateOnDeath[i];
-                GameObject createdEffectFirst = null;
+                GameObject createdEffect = null;
                 // Only the first two effects can come from pools, the first from
                 // explosionObjectPool and the second from explosionSecondObjectPool.
                 if (i == 0 || i == 1) {
                     ObjectPool objectPoolInstantiaterToUse = i == 0 ? explosionObjectPool : explosionSecondObjectPool;
                     if(objectPoolInstantiaterToUse != null) {
-                        createdEffectFirst = objectPoolInstantiaterToUse.GetObject();
-                        if(createdEffectFirst != null) {
-                            createdEffectFirst.transform.position = transform.position;
-                            createdEffectFirst.transform.rotation = Quaternion.identity;
+                        createdEffect = objectPoolInstantiaterToUse.GetObject();
+                        if(createdEffect != null) {
+                            createdEffect.transform.position = transform.position;
+                            createdEffect.transform.rotation = Quaternion.identity;
                             // Pooled effects are reused, so particles, self-destruct timers and
                             // disable counters are restarted by hand.
-                            createdEffectFirst.GetComponent<ParticleSystem>().Play(true);
-                            SelfDestructScript sds = createdEffectFirst.GetComponent<SelfDestructScript>();
+                            createdEffect.GetComponent<ParticleSystem>().Play(true);
+                            SelfDestructScript sds = createdEffect.GetComponent<SelfDestructScript>();
                             if(sds != null) {
                                 sds.Start();
                             }
-                            DisableAfterFixedUpdates dafu = createdEffectFirst.GetComponentInChildren<DisableAfterFixedUpdates>(true);
+                            DisableAfterFixedUpdates dafu = createdEffect.GetComponentInChildren<DisableAfterFixedUpdates>(true);
                             if(dafu != null) {
                                 dafu.RestartMethod();
                             }
@@ -50,10 +50,10 @@ public class EnemyRocketScript : MonoBehaviour {
                     }
                 }
                 // A missing pool or an empty pool falls back to a new instance.
-                if (createdEffectFirst == null) {
-                    createdEffectFirst = Instantiate(prefab, transform.position, Quaternion.identity);
+                if (createdEffect == null) {
+                    createdEffect = Instantiate(prefab, transform.position, Quaternion.identity);
                     if (i == 0) {
-                        SelfDestructScript sds = createdEffectFirst.GetComponent<SelfDestructScript>();
+                        SelfDestructScript sds = createdEffect.GetComponent<SelfDestructScript>();
                         if (sds != null) {
                             // A freshly made first explosion is given the pool so it can be
                             // returned there later and reused.
@@ -63,11 +63,11 @@ public class EnemyRocketScript : MonoBehaviour {
                 }
 
 
-                createdEffectFirst.transform.parent = ParentForCreateOnDeathPrefabs != null ? ParentForCreateOnDeathPrefabs : GameController.instance.loadedLevel.transform;
-                AudioSource audioSourceFirst = createdEffectFirst.GetComponent<AudioSource>();
-                if (audioSourceFirst != null) {
-                    audioSourceFirst.pitch = Random.Range(0.92f, 1.08f);
-                    audioSourceFirst.Play();
+                createdEffect.transform.parent = ParentForCreateOnDeathPrefabs != null ? ParentForCreateOnDeathPrefabs : GameController.instance.loadedLevel.transform;
+                AudioSource effectAudioSource = createdEffect.GetComponent<AudioSource>();
+                if (effectAudioSource != null) {
+                    effectAudioSource.pitch = Random.Range(0.92f, 1.08f);
+                    effectAudioSource.Play();
                 }
             }
         }
