@@ -23,8 +23,8 @@ public class SetComponentsActiveAfterDelay : MonoBehaviour {
 		
 		// The Behaviours found include this script itself. Renderers are not Behaviours and are
 		// left unchanged.
-		foreach(Behaviour child in this.GetComponents<Behaviour>()){
-			child.enabled = activate;
+		foreach(Behaviour behaviour in this.GetComponents<Behaviour>()){
+			behaviour.enabled = activate;
 		}
 
 		yield return null;

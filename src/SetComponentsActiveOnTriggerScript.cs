@@ -89,13 +89,13 @@ public class SetComponentsActiveOnTriggerScript : MonoBehaviour {
 		
 		// This includes this script. Its coroutine keeps running after it is disabled, and its
 		// trigger callbacks still fire.
-		foreach(Behaviour child in this.GetComponents<Behaviour>()){
-			child.enabled = activate;
+		foreach(Behaviour behaviour in this.GetComponents<Behaviour>()){
+			behaviour.enabled = activate;
 		}
 		// Renderers are not Behaviours, so they need this separate switch.
 		if(ActivateRenderers){
-			foreach(Renderer renderChild in this.GetComponents<Renderer>()){
-				renderChild.enabled = activate;
+			foreach(Renderer componentRenderer in this.GetComponents<Renderer>()){
+				componentRenderer.enabled = activate;
 			}
 		}
 		// Play is called on deactivation as well as activation. This needs a ParticleSystem on the
