@@ -29,9 +29,9 @@ public class EnemyRocketScript : MonoBehaviour {
                 // Only the first two effects can come from pools, the first from
                 // explosionObjectPool and the second from explosionSecondObjectPool.
                 if (i == 0 || i == 1) {
-                    ObjectPool objectPoolInstantiaterToUse = i == 0 ? explosionObjectPool : explosionSecondObjectPool;
-                    if(objectPoolInstantiaterToUse != null) {
-                        createdEffect = objectPoolInstantiaterToUse.GetObject();
+                    ObjectPool effectPool = i == 0 ? explosionObjectPool : explosionSecondObjectPool;
+                    if(effectPool != null) {
+                        createdEffect = effectPool.GetObject();
                         if(createdEffect != null) {
                             createdEffect.transform.position = transform.position;
                             createdEffect.transform.rotation = Quaternion.identity;
