@@ -46,8 +46,8 @@ public class TrailEventsOnTrigger : MonoBehaviour {
 
 	IEnumerator TriggerCoroutine() {
 		isTriggerActivated = true;
-		TrailRenderer trR = GetComponent<TrailRenderer> ();
-		initialWidth = trR.widthMultiplier;
+		TrailRenderer trailRenderer = GetComponent<TrailRenderer> ();
+		initialWidth = trailRenderer.widthMultiplier;
 		float currentWidth = initialWidth;
 		bool finished = false;
 
@@ -58,7 +58,7 @@ public class TrailEventsOnTrigger : MonoBehaviour {
 
 			// A zero time sets the target width in one step and avoids dividing by zero.
 			if (timeToChangeWidth == 0f) {
-				trR.widthMultiplier = width;
+				trailRenderer.widthMultiplier = width;
 				finished = true;
 			}
 			else {
@@ -70,7 +70,7 @@ public class TrailEventsOnTrigger : MonoBehaviour {
 					currentWidth = width;
 					finished = true;
 				}
-				trR.widthMultiplier = currentWidth;
+				trailRenderer.widthMultiplier = currentWidth;
 			}
 
 		}
