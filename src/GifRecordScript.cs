@@ -301,7 +301,7 @@ public class GifRecordScript : MonoBehaviour
         // omitted before recording starts and during pre-processing.
         if (reportText.gameObject.active)
         {
-            reportText.text = GetRecordModeString(m_Recorder.State) +
+            reportText.text = GetRecorderStateString(m_Recorder.State) +
                 ((
                     m_Recorder.State == RecorderState.WaitingToBeginRecord ||
                     m_Recorder.State == RecorderState.PreProcessing
@@ -333,7 +333,7 @@ public class GifRecordScript : MonoBehaviour
         }
     }
 
-    public string GetRecordModeString(RecorderState value)
+    public string GetRecorderStateString(RecorderState value)
     {
         switch(value)
         {
