@@ -198,9 +198,9 @@ public class GifRecordPanelScript : MonoBehaviour {
         // Landscape keeps the larger side as width, so 640 at aspect 16:9 (1.78) gives 640 x 360;
         // portrait swaps sides, so 640 at aspect 0.5625 gives 360 x 640.
         if (lastAspect >= 1) {
-            resolutionHeight = Mathf.RoundToInt(((float)resolutionWidth) / lastAspect);
+            resolutionHeight = Mathf.RoundToInt(resolutionWidth / lastAspect);
         } else {
-            int tempWidth = Mathf.RoundToInt(((float)resolutionWidth) * lastAspect);
+            int tempWidth = Mathf.RoundToInt(resolutionWidth * lastAspect);
             resolutionHeight = resolutionWidth;
             resolutionWidth = tempWidth;
         }
