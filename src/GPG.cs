@@ -210,7 +210,7 @@ public class GPG : MonoBehaviour
     static void WriteSavedGame(ISavedGameMetadata game, byte[] savedData, System.Action<SavedGameRequestStatus, ISavedGameMetadata> callback, int overallLevelsCompleted, int TotalTimePlayed)
     {
         var builder = new SavedGameMetadataUpdate.Builder();
-        SavedGameMetadataUpdate.Builder builder2 = builder
+        builder = builder
             .WithUpdatedPlayedTime(System.TimeSpan.FromSeconds(TotalTimePlayed))
             .WithUpdatedDescription("Level progress: " + overallLevelsCompleted + " Saved: " + DateTime.Now);
         
@@ -218,9 +218,9 @@ public class GPG : MonoBehaviour
         // be readable.
         var lastGameimage = Resources.Load<Texture2D>("CloudSaveCover");
         byte[] pngData = ImageConversion.EncodeToPNG(lastGameimage);
-        builder2 = builder2.WithUpdatedPngCoverImage(pngData);
+        builder = builder.WithUpdatedPngCoverImage(pngData);
 
-        SavedGameMetadataUpdate updatedMetadata = builder2.Build();
+        SavedGameMetadataUpdate updatedMetadata = builder.Build();
 
         ISavedGameClient savedGameClient = PlayGamesPlatform.Instance.SavedGame;
         savedGameClient.CommitUpdate(game, updatedMetadata, savedData, callback);
