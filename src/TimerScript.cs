@@ -54,7 +54,7 @@ public class TimerScript : MonoBehaviour {
 
     public bool ShowingTimer() {
 		// A best time of zero or less means none is stored for this level.
-		return bestTime > 0 && (GameController.instance.@global.timerMode == TimerMode.OnReplays || GameController.instance.@global.timerMode == TimerMode.Always);
+		return bestTime > 0 && (GameController.instance.global.timerMode == TimerMode.OnReplays || GameController.instance.global.timerMode == TimerMode.Always);
     }
 
     public void StartTimer(bool resetTime = true) {
@@ -67,13 +67,13 @@ public class TimerScript : MonoBehaviour {
 		// TryGetValue leaves bestTime at 0 when the level has no record, which counts as no best
 		// time.
 		bestTime = -1;
-		Dictionary<string, float> referenceHelper = GameController.instance.@global.bestTimesLevels;
-        if(GameController.instance.@global.hardcore) {
-            referenceHelper = GameController.instance.@global.bestTimesLevelsHardcore;
+		Dictionary<string, float> referenceHelper = GameController.instance.global.bestTimesLevels;
+        if(GameController.instance.global.hardcore) {
+            referenceHelper = GameController.instance.global.bestTimesLevelsHardcore;
         }
         referenceHelper.TryGetValue(GameController.instance.getResourceLabyrinthLevelName(GameController.instance.currentLevelPackId, GameController.instance.currentLevelId),out bestTime);
 
-        if (bestTime > 0 && (GameController.instance.@global.timerMode == TimerMode.OnReplays || GameController.instance.@global.timerMode == TimerMode.Always)) {
+        if (bestTime > 0 && (GameController.instance.global.timerMode == TimerMode.OnReplays || GameController.instance.global.timerMode == TimerMode.Always)) {
             bestTimeText.gameObject.SetActive(true);
             textSplit.gameObject.SetActive(true);
             bestTimeText.text = this.GetTimeString(bestTime);
@@ -87,7 +87,7 @@ public class TimerScript : MonoBehaviour {
         mode = Mode.Play;
 
         bool ShowTimer = true;
-        switch (GameController.instance.@global.timerMode) {
+        switch (GameController.instance.global.timerMode) {
             case TimerMode.Always:
                 ShowTimer = true;
                 break;
@@ -102,7 +102,7 @@ public class TimerScript : MonoBehaviour {
                 break;
             default:
                 // Any timer mode added later fails here until handled.
-                throw new System.NotImplementedException("timerMode = " + GameController.instance.@global.timerMode);
+                throw new System.NotImplementedException("timerMode = " + GameController.instance.global.timerMode);
 
         }
         timerBckgImage.enabled = ShowTimer;
