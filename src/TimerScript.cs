@@ -67,11 +67,11 @@ public class TimerScript : MonoBehaviour {
 		// TryGetValue leaves bestTime at 0 when the level has no record, which counts as no best
 		// time.
 		bestTime = -1;
-		Dictionary<string, float> referenceHelper = GameController.instance.global.bestTimesLevels;
+		Dictionary<string, float> bestTimes = GameController.instance.global.bestTimesLevels;
         if(GameController.instance.global.hardcore) {
-            referenceHelper = GameController.instance.global.bestTimesLevelsHardcore;
+            bestTimes = GameController.instance.global.bestTimesLevelsHardcore;
         }
-        referenceHelper.TryGetValue(GameController.instance.getResourceLabyrinthLevelName(GameController.instance.currentLevelPackId, GameController.instance.currentLevelId),out bestTime);
+        bestTimes.TryGetValue(GameController.instance.getResourceLabyrinthLevelName(GameController.instance.currentLevelPackId, GameController.instance.currentLevelId),out bestTime);
 
         if (bestTime > 0 && (GameController.instance.global.timerMode == TimerMode.OnReplays || GameController.instance.global.timerMode == TimerMode.Always)) {
             bestTimeText.gameObject.SetActive(true);
