@@ -108,10 +108,10 @@ public class TimerScript : MonoBehaviour {
         timerBckgImage.enabled = ShowTimer;
         timerText.gameObject.SetActive(ShowTimer);
 
-        GifRecordStuff();
+        StartOrContinueGifRecording();
     }
 
-    void GifRecordStuff() {
+    void StartOrContinueGifRecording() {
         GifRecordScript grScript = GameController.instance.GetComponent<GifRecordScript>();//or just play record, we don't care for other stuffs, we have them right there
 
         // Starts or continues the GIF recording to match the recorder's waiting state.
@@ -166,7 +166,7 @@ public class TimerScript : MonoBehaviour {
     public void Show() {
         gameObject.SetActive(true);
 
-        GifRecordStuff();
+        StartOrContinueGifRecording();
     }
 
     public void RocketCrashed() {
