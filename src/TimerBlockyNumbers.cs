@@ -37,7 +37,7 @@ public class TimerBlockyNumbers : MonoBehaviour {
         // Only two digits are shown, each taking half of the 0.65 second duration, about 0.325
         // seconds each.
         float amountOfNumberObjects = 2;
-		float timeFor1second = timeDuration / amountOfNumberObjects;
+		float timePerNumber = timeDuration / amountOfNumberObjects;
 		gameObject.transform.position = position;
 
 		numberOneObj.SetActive (false);
@@ -90,7 +90,7 @@ public class TimerBlockyNumbers : MonoBehaviour {
                 MusicManager.instance.audioCountdown.Play();
             }
 
-            if (!clickedAudioTwo && timeElapsed >= timeFor1second) {
+            if (!clickedAudioTwo && timeElapsed >= timePerNumber) {
                 clickedAudioTwo = true;                
                 MusicManager.instance.audioCountdown.Play();
             }            
