@@ -129,7 +129,7 @@ public class MusicManager : MonoBehaviour {
                 audiosourceGameMusic.clip = MaximalismMusic;
 
                 // StopCoroutine with a name only stops coroutines started by that name, which is
-                // why line 417 also uses the string form.
+                // why the loop below is also started by name.
                 StopCoroutine("SetLoopingThirdChapterMusic");
             }
             else if (music == Music.GameChapterThree) {
