@@ -119,13 +119,10 @@ public class FireworksAudioScript : MonoBehaviour
     /// </summary>
     private IEnumerator PlayDelayedSound(FireworksSoundType type, float delay)
     {
-        // Determine delay for the clip playing.
-        float waitTime = delay;
-
         AudioClip audioClip = null;
 
         // Wait.
-        yield return new WaitForSeconds(waitTime);
+        yield return new WaitForSeconds(delay);
 
         // Determine the clip.
         if (type == FireworksSoundType.Mortar)
