@@ -80,9 +80,9 @@ public class SettingsPanelScript : MonoBehaviour
 
 	private void Awake()
 	{
-		var obj = Instantiate(AboutPanelPrefab);
-		obj.transform.SetParent(ScrollSnapContent.transform, false);
-		aboutPanelScript = obj.GetComponentInChildren<AboutPanelScript>();
+		var aboutPanel = Instantiate(AboutPanelPrefab);
+		aboutPanel.transform.SetParent(ScrollSnapContent.transform, false);
+		aboutPanelScript = aboutPanel.GetComponentInChildren<AboutPanelScript>();
 		// The snap scrollers are set up after a short realtime delay so that the About panel
 		// instantiated just above is already in the scroll content; realtime keeps the delay
 		// working when Time.timeScale is zero.
