@@ -68,10 +68,10 @@ public class HUDFPS : MonoBehaviour
         {
             // display no fractional digits (F0 format)
             float fps = (accum / frames);
-            string format = System.String.Format("{0:F0}", fps);
+            string fpsText = System.String.Format("{0:F0}", fps);
             if (guiTextObj != null)
             {
-                guiTextObj.text = format;
+                guiTextObj.text = fpsText;
                 if (fps < 10)
                     guiTextObj.color = UnityEngine.Color.red;
                 else if (fps < 30)
