@@ -134,14 +134,14 @@ public class MeshCreateFromPoints : MonoBehaviour
             // Unsharing vertices: every triangle index gets its own copy of the vertex, so a
             // colour can differ per triangle. After this step vertex i is triangle index i, so
             // triangles[i] == i.
-            Vector3[] triangles = new Vector3[meshFilter.sharedMesh.triangles.Length];
+            Vector3[] vertices = new Vector3[meshFilter.sharedMesh.triangles.Length];
             int[] indices = new int[meshFilter.sharedMesh.triangles.Length];
             for (int i = 0; i < meshFilter.sharedMesh.triangles.Length; i++)
             {
-                triangles[i] = meshFilter.sharedMesh.vertices[meshFilter.sharedMesh.triangles[i]];
+                vertices[i] = meshFilter.sharedMesh.vertices[meshFilter.sharedMesh.triangles[i]];
                 indices[i] = i;
             }
-            meshFilter.sharedMesh.vertices = triangles;
+            meshFilter.sharedMesh.vertices = vertices;
             meshFilter.sharedMesh.triangles = indices;
 
             triangleColors = new Color[meshFilter.sharedMesh.vertices.Length / 3];
@@ -163,14 +163,14 @@ public class MeshCreateFromPoints : MonoBehaviour
         }
         else if (colorizeMode == ColorizeMode.ColorEachQuadRandomColorOfTwo)
         {
-            Vector3[] triangles = new Vector3[meshFilter.sharedMesh.triangles.Length];
+            Vector3[] vertices = new Vector3[meshFilter.sharedMesh.triangles.Length];
             int[] indices = new int[meshFilter.sharedMesh.triangles.Length];
             for (int i = 0; i < meshFilter.sharedMesh.triangles.Length; i++)
             {
-                triangles[i] = meshFilter.sharedMesh.vertices[meshFilter.sharedMesh.triangles[i]];
+                vertices[i] = meshFilter.sharedMesh.vertices[meshFilter.sharedMesh.triangles[i]];
                 indices[i] = i;
             }
-            meshFilter.sharedMesh.vertices = triangles;
+            meshFilter.sharedMesh.vertices = vertices;
             meshFilter.sharedMesh.triangles = indices;
 
             triangleColors = new Color[meshFilter.sharedMesh.vertices.Length / 3];
@@ -197,14 +197,14 @@ public class MeshCreateFromPoints : MonoBehaviour
         else if (colorizeMode == ColorizeMode.ColorQuadsSuccessivelyColorOfTwo ||
             colorizeMode == ColorizeMode.ColorQuadsInCheckersPatternColorOfTwo)
         {
-            Vector3[] triangles = new Vector3[meshFilter.sharedMesh.triangles.Length];
+            Vector3[] vertices = new Vector3[meshFilter.sharedMesh.triangles.Length];
             int[] indices = new int[meshFilter.sharedMesh.triangles.Length];
             for (int i = 0; i < meshFilter.sharedMesh.triangles.Length; i++)
             {
-                triangles[i] = meshFilter.sharedMesh.vertices[meshFilter.sharedMesh.triangles[i]];
+                vertices[i] = meshFilter.sharedMesh.vertices[meshFilter.sharedMesh.triangles[i]];
                 indices[i] = i;
             }
-            meshFilter.sharedMesh.vertices = triangles;
+            meshFilter.sharedMesh.vertices = vertices;
             meshFilter.sharedMesh.triangles = indices;
 
             triangleColors = new Color[meshFilter.sharedMesh.vertices.Length / 3];
@@ -257,14 +257,14 @@ public class MeshCreateFromPoints : MonoBehaviour
         }
         else if (colorizeMode == ColorizeMode.ColorEachVerticeRandomColorOfTwo)
         {
-            Vector3[] triangles = new Vector3[meshFilter.sharedMesh.triangles.Length];
+            Vector3[] vertices = new Vector3[meshFilter.sharedMesh.triangles.Length];
             int[] indices = new int[meshFilter.sharedMesh.triangles.Length];
             for (int i = 0; i < meshFilter.sharedMesh.triangles.Length; i++)
             {
-                triangles[i] = meshFilter.sharedMesh.vertices[meshFilter.sharedMesh.triangles[i]];
+                vertices[i] = meshFilter.sharedMesh.vertices[meshFilter.sharedMesh.triangles[i]];
                 indices[i] = i;
             }
-            meshFilter.sharedMesh.vertices = triangles;
+            meshFilter.sharedMesh.vertices = vertices;
             meshFilter.sharedMesh.triangles = indices;
 
             triangleColors = new Color[meshFilter.sharedMesh.vertices.Length / 3];
@@ -288,14 +288,14 @@ public class MeshCreateFromPoints : MonoBehaviour
         }
         else if (colorizeMode == ColorizeMode.ColorAsQuadsEachVerticeRandomColorOfTwo)
         {
-            Vector3[] triangles = new Vector3[meshFilter.sharedMesh.triangles.Length];
+            Vector3[] vertices = new Vector3[meshFilter.sharedMesh.triangles.Length];
             int[] indices = new int[meshFilter.sharedMesh.triangles.Length];
             for (int i = 0; i < meshFilter.sharedMesh.triangles.Length; i++)
             {
-                triangles[i] = meshFilter.sharedMesh.vertices[meshFilter.sharedMesh.triangles[i]];
+                vertices[i] = meshFilter.sharedMesh.vertices[meshFilter.sharedMesh.triangles[i]];
                 indices[i] = i;
             }
-            meshFilter.sharedMesh.vertices = triangles;
+            meshFilter.sharedMesh.vertices = vertices;
             meshFilter.sharedMesh.triangles = indices;
 
             triangleColors = new Color[meshFilter.sharedMesh.vertices.Length / 3];
@@ -330,14 +330,14 @@ public class MeshCreateFromPoints : MonoBehaviour
         }
         else if (colorizeMode == ColorizeMode.ColorEachDiffPosVerticeRandomColorOfTwo)
         {
-            Vector3[] triangles = new Vector3[meshFilter.sharedMesh.triangles.Length];
+            Vector3[] vertices = new Vector3[meshFilter.sharedMesh.triangles.Length];
             int[] indices = new int[meshFilter.sharedMesh.triangles.Length];
             for (int i = 0; i < meshFilter.sharedMesh.triangles.Length; i++)
             {
-                triangles[i] = meshFilter.sharedMesh.vertices[meshFilter.sharedMesh.triangles[i]];
+                vertices[i] = meshFilter.sharedMesh.vertices[meshFilter.sharedMesh.triangles[i]];
                 indices[i] = i;
             }
-            meshFilter.sharedMesh.vertices = triangles;
+            meshFilter.sharedMesh.vertices = vertices;
             meshFilter.sharedMesh.triangles = indices;
 
             triangleColors = new Color[meshFilter.sharedMesh.vertices.Length / 3];
@@ -404,14 +404,14 @@ public class MeshCreateFromPoints : MonoBehaviour
         }
         else if (colorizeMode == ColorizeMode.ColorFromArrayOfColorForEachTriangle)
         {
-            Vector3[] triangles = new Vector3[meshFilter.sharedMesh.triangles.Length];
+            Vector3[] vertices = new Vector3[meshFilter.sharedMesh.triangles.Length];
             int[] indices = new int[meshFilter.sharedMesh.triangles.Length];
             for (int i = 0; i < meshFilter.sharedMesh.triangles.Length; i++)
             {
-                triangles[i] = meshFilter.sharedMesh.vertices[meshFilter.sharedMesh.triangles[i]];
+                vertices[i] = meshFilter.sharedMesh.vertices[meshFilter.sharedMesh.triangles[i]];
                 indices[i] = i;
             }
-            meshFilter.sharedMesh.vertices = triangles;
+            meshFilter.sharedMesh.vertices = vertices;
             meshFilter.sharedMesh.triangles = indices;
             Color[] colors = new Color[meshFilter.sharedMesh.vertices.Length];
 
@@ -429,14 +429,14 @@ public class MeshCreateFromPoints : MonoBehaviour
         }
         else if (colorizeMode == ColorizeMode.ColorFromArrayOfColorForEachVertice)
         {
-            Vector3[] triangles = new Vector3[meshFilter.sharedMesh.triangles.Length];
+            Vector3[] vertices = new Vector3[meshFilter.sharedMesh.triangles.Length];
             int[] indices = new int[meshFilter.sharedMesh.triangles.Length];
             for (int i = 0; i < meshFilter.sharedMesh.triangles.Length; i++)
             {
-                triangles[i] = meshFilter.sharedMesh.vertices[meshFilter.sharedMesh.triangles[i]];
+                vertices[i] = meshFilter.sharedMesh.vertices[meshFilter.sharedMesh.triangles[i]];
                 indices[i] = i;
             }
-            meshFilter.sharedMesh.vertices = triangles;
+            meshFilter.sharedMesh.vertices = vertices;
             meshFilter.sharedMesh.triangles = indices;
             
             // verticeColors must match the unshared vertex count, which the earlier resize to
