@@ -468,14 +468,14 @@ public class MeshCreateFromPoints : MonoBehaviour
         List<GameObject> list = new List<GameObject>();
         if (meshFilter.sharedMesh != null)
         {
-            int arrayValuesPerNumber = 3;
+            int indicesPerPiece = 3;
             if (breakingMeshMode == BreakingMeshMode.BreakOnEachTriangle)
             {
-                arrayValuesPerNumber = 3;
+                indicesPerPiece = 3;
             }
             else if (breakingMeshMode == BreakingMeshMode.BreakOnPairedTriangles)
             {
-                arrayValuesPerNumber = 6;
+                indicesPerPiece = 6;
             }
 
             // A mesh left uncoloured (DontColor) has no vertex colours; its pieces are white, and
@@ -488,11 +488,11 @@ public class MeshCreateFromPoints : MonoBehaviour
 
             // The paired mode assumes the triangle count is even and that each consecutive pair
             // forms a cell, which GenerateMesh's layout provides.
-            for (int j = 0; j < meshFilter.sharedMesh.triangles.Length; j += arrayValuesPerNumber)
+            for (int j = 0; j < meshFilter.sharedMesh.triangles.Length; j += indicesPerPiece)
             {
-                Vector3[] tempVertices = new Vector3[arrayValuesPerNumber];
-                int[] tempIndices = new int[arrayValuesPerNumber];
-                Color[] tempColors = new Color[arrayValuesPerNumber];
+                Vector3[] tempVertices = new Vector3[indicesPerPiece];
+                int[] tempIndices = new int[indicesPerPiece];
+                Color[] tempColors = new Color[indicesPerPiece];
                 tempVertices[0] = meshFilter.sharedMesh.vertices[meshFilter.sharedMesh.triangles[j]];
                 tempVertices[1] = meshFilter.sharedMesh.vertices[meshFilter.sharedMesh.triangles[j + 1]];
                 tempVertices[2] = meshFilter.sharedMesh.vertices[meshFilter.sharedMesh.triangles[j + 2]];
@@ -549,7 +549,7 @@ public class MeshCreateFromPoints : MonoBehaviour
                 // local space.
                 go.transform.SetParent(gameObject.transform, false);
 
-                MeshRenderer meshRenderer = go.AddComponent<MeshRenderer>();
+                MeshRenderer pieceMeshRenderer = go.AddComponent<MeshRenderer>();
                 MeshFilter pieceMeshFilter = go.AddComponent<MeshFilter>();
 
                 Mesh mesh = new Mesh();
@@ -562,10 +562,10 @@ public class MeshCreateFromPoints : MonoBehaviour
 
                 pieceMeshFilter.sharedMesh = mesh;
 
-                meshRenderer.sortingLayerName = sortinLayerName;
-                meshRenderer.sortingOrder = sortinLayerID;
+                pieceMeshRenderer.sortingLayerName = sortinLayerName;
+                pieceMeshRenderer.sortingOrder = sortinLayerID;
 
-                meshRenderer.material = new Material(meshMaterial);
+                pieceMeshRenderer.material = new Material(meshMaterial);
                 PolygonCollider2D collider = go.AddComponent<PolygonCollider2D>();
                 collider.density = 0.2f;
                 if (breakingMeshMode == BreakingMeshMode.BreakOnEachTriangle)
