@@ -43,25 +43,25 @@ public class GearScript : MonoBehaviour {
 		// With TeethCount 4, angleStep is 90, so teeth are centred at 0, 90, 180 and 270 degrees.
 		float angleStep = 360f / TeethCount;
 		
-		List<Vector2> LPoint = new List<Vector2> ();
+		List<Vector2> points = new List<Vector2> ();
 
 		if (gearGenerationMethod == GearGenerationMethod.First) {
 			// Each tooth adds four points: inner start, outer start, outer end, inner end. The
 			// polygon therefore has 4 × TeethCount points in angle order.
 			for (int i = 0; i < TeethCount; i++) {
-				float Ag = (i * angleStep);
-				float Ag1Start = Ag - OuterToothAngleSize / 2f;
-				float Ag1End = Ag + OuterToothAngleSize / 2f;
+				float toothAngle = (i * angleStep);
+				float outerStartAngle = toothAngle - OuterToothAngleSize / 2f;
+				float outerEndAngle = toothAngle + OuterToothAngleSize / 2f;
 				
-				float Ag2Start = Ag - InnerToothAngleSize / 2f;
-				float Ag2End = Ag + InnerToothAngleSize / 2f;
+				float innerStartAngle = toothAngle - InnerToothAngleSize / 2f;
+				float innerEndAngle = toothAngle + InnerToothAngleSize / 2f;
 				
 				// Rotating the up vector by the angle about Z places the point on a circle of the
 				// given radius.
-				LPoint.Add (Quaternion.Euler (0, 0, Ag2Start) * new Vector3 (0, InnerRadius, zCoord));
-				LPoint.Add (Quaternion.Euler (0, 0, Ag1Start) * new Vector3 (0, OuterRadius, zCoord));
-				LPoint.Add (Quaternion.Euler (0, 0, Ag1End) * new Vector3 (0, OuterRadius, zCoord));
-				LPoint.Add (Quaternion.Euler (0, 0, Ag2End) * new Vector3 (0, InnerRadius, zCoord));
+				points.Add (Quaternion.Euler (0, 0, innerStartAngle) * new Vector3 (0, InnerRadius, zCoord));
+				points.Add (Quaternion.Euler (0, 0, outerStartAngle) * new Vector3 (0, OuterRadius, zCoord));
+				points.Add (Quaternion.Euler (0, 0, outerEndAngle) * new Vector3 (0, OuterRadius, zCoord));
+				points.Add (Quaternion.Euler (0, 0, innerEndAngle) * new Vector3 (0, InnerRadius, zCoord));
 			}
 		} else if (gearGenerationMethod == GearGenerationMethod.Second) {
 			float innerOuterRatioExtent = (InnerOuterRatio - 1) / 2f;
@@ -71,20 +71,20 @@ public class GearScript : MonoBehaviour {
 
 			// This is how many point-spacing units fill one tooth period. With ratio 1.4 and
 			// InnerOuterRatio 1, it is 1 / 1.4 + 1 ≈ 1.714.
-			float charCount = 1 / pitchRatio + 1 + innerOuterRatioExtent * 2;
-			float spaceBetweenPoints = angleStep / charCount;
+			float spacingsPerTooth = 1 / pitchRatio + 1 + innerOuterRatioExtent * 2;
+			float spaceBetweenPoints = angleStep / spacingsPerTooth;
 
 			for (int i = 0; i < TeethCount; i++) {
-				float _0Char = i * angleStep;
-				float _p1 = _0Char;
-				float _p2 = _0Char + innerOuterRatioExtent * spaceBetweenPoints;
-				float _p3 = _0Char + (1 / pitchRatio + innerOuterRatioExtent) * spaceBetweenPoints;
-				float _p4 = _0Char + (1 / pitchRatio + innerOuterRatioExtent * 2) * spaceBetweenPoints;
+				float toothAngle = i * angleStep;
+				float innerStartAngle = toothAngle;
+				float outerStartAngle = toothAngle + innerOuterRatioExtent * spaceBetweenPoints;
+				float outerEndAngle = toothAngle + (1 / pitchRatio + innerOuterRatioExtent) * spaceBetweenPoints;
+				float innerEndAngle = toothAngle + (1 / pitchRatio + innerOuterRatioExtent * 2) * spaceBetweenPoints;
 
-				LPoint.Add (Quaternion.Euler (0, 0, _p1) * new Vector3 (0, pitchRadius - toothDepth / 2f, zCoord));
-				LPoint.Add (Quaternion.Euler (0, 0, _p2) * new Vector3 (0, pitchRadius + toothDepth / 2f, zCoord));
-				LPoint.Add (Quaternion.Euler (0, 0, _p3) * new Vector3 (0, pitchRadius + toothDepth / 2f, zCoord));
-				LPoint.Add (Quaternion.Euler (0, 0, _p4) * new Vector3 (0, pitchRadius - toothDepth / 2f, zCoord));
+				points.Add (Quaternion.Euler (0, 0, innerStartAngle) * new Vector3 (0, pitchRadius - toothDepth / 2f, zCoord));
+				points.Add (Quaternion.Euler (0, 0, outerStartAngle) * new Vector3 (0, pitchRadius + toothDepth / 2f, zCoord));
+				points.Add (Quaternion.Euler (0, 0, outerEndAngle) * new Vector3 (0, pitchRadius + toothDepth / 2f, zCoord));
+				points.Add (Quaternion.Euler (0, 0, innerEndAngle) * new Vector3 (0, pitchRadius - toothDepth / 2f, zCoord));
 			}
 
 		} else {
@@ -92,9 +92,9 @@ public class GearScript : MonoBehaviour {
 		}
 
 		
-		PolygonCollider2D PolygonCollider = GetComponent<PolygonCollider2D> ();
+		PolygonCollider2D polygonCollider = GetComponent<PolygonCollider2D> ();
 		// Replacing points rebuilds the collider shape. zCoord is dropped, since the collider uses
 		// only Vector2 points.
-		PolygonCollider.points = LPoint.ToArray ();
+		polygonCollider.points = points.ToArray ();
 	}
 }
