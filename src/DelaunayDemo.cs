@@ -332,11 +332,11 @@ public class DelaunayDemo : MonoBehaviour {
 
             for (float x = minX; x < maxX; x += boxDistance) {
                 for(float y = minY; y < maxY; y += boxDistance) {
-                    float randomD = (float)rand.NextDouble()* Mathf.PI * 2f;
+                    float randomAngle = (float)rand.NextDouble()* Mathf.PI * 2f;
                     float randomDistance = (float)rand.NextDouble() * circleDistance;
                     // Each grid cell gets one point around its centre, offset by up to
                     // circleDistance in a random direction; it can fall outside the cell.
-                    Vector2 point = new Vector2((Mathf.Cos(randomD) * randomDistance) + x + boxDistance*0.5f,( Mathf.Sin(randomD) * randomDistance) + y + boxDistance*0.5f);
+                    Vector2 point = new Vector2((Mathf.Cos(randomAngle) * randomDistance) + x + boxDistance*0.5f,( Mathf.Sin(randomAngle) * randomDistance) + y + boxDistance*0.5f);
                     bool inside = false;
                     for (int m = 0; m < basicOrExtraPoints.Length; m++) {
                         if(basicOrExtraPoints[m].PointInPolygon(point)) {
@@ -344,20 +344,18 @@ public class DelaunayDemo : MonoBehaviour {
                             break;
                         }
                     }
-                    bool outsideHoles = false;
+                    bool insideHole = false;
                     if (inside) {
                         // Only polygon collider holes are tested here; points inside edge collider
                         // holes are not filtered by this check.
                         for (int j = 0; j < holes.Length; j++) {
                             if (holePolygons[j].PointInPolygon(point)) {
-                                // Despite the name, true means the point lies inside a hole and is
-                                // dropped.
-                                outsideHoles = true;
+                                insideHole = true;
                                 break;
                             }
                         }
                     }
-                    if (inside && !outsideHoles) {
+                    if (inside && !insideHole) {
                         geometry.AddPoint(point.x, point.y);
                     }
                 }
@@ -379,9 +377,9 @@ public class DelaunayDemo : MonoBehaviour {
         // barycentric UVs are possible.
         List<Vector3> points = new List<Vector3>(meshRepresentation.triangles.Count*3);
         List<int> triangles = new List<int>(meshRepresentation.triangles.Count*3);
-        Vector2[] vec2 = null;
+        Vector2[] uvs = null;
         if(setBarycentricUVs) {
-            vec2 = new Vector2[meshRepresentation.triangles.Count*3];
+            uvs = new Vector2[meshRepresentation.triangles.Count*3];
         }
         foreach (var tri in meshRepresentation.triangles) {
             Triangle triangle = tri.Value;
@@ -404,9 +402,9 @@ public class DelaunayDemo : MonoBehaviour {
             triangles.Add(index);
 
             if(setBarycentricUVs) {
-                vec2[index] = new Vector2(0f, 0f);
-                vec2[index + 1] = new Vector2(0f, 1f);
-                vec2[index + 2] = new Vector2(1f, 0f);
+                uvs[index] = new Vector2(0f, 0f);
+                uvs[index + 1] = new Vector2(0f, 1f);
+                uvs[index + 2] = new Vector2(1f, 0f);
             }
 
             index += 3;
@@ -414,16 +412,16 @@ public class DelaunayDemo : MonoBehaviour {
         mesh.SetVertices(points);
         mesh.SetTriangles(triangles, 0);
         if (setBarycentricUVs) {
-            mesh.uv = vec2;
+            mesh.uv = uvs;
         } else if(setUVsForGradient) {
-            vec2 = new Vector2[meshRepresentation.triangles.Count*3];
-            for (int i = 0; i < vec2.Length; i++) {
-                vec2[i] = new Vector2(
+            uvs = new Vector2[meshRepresentation.triangles.Count*3];
+            for (int i = 0; i < uvs.Length; i++) {
+                uvs[i] = new Vector2(
                     (points[i].x - minX)/(maxX - minX),
                     (points[i].y - minY)/(maxY - minY)
                     );
             }
-            mesh.uv = vec2;
+            mesh.uv = uvs;
         }
 
         
