@@ -96,21 +96,15 @@ public class PolygonMeshExtrude : MonoBehaviour
 			List<Mesh> meshes = new List<Mesh>();
 			meshes.Add(msh);
 			meshes.Add(msh2);
-			Mesh finalMesh = combineMeshes(meshes);
-
-			filter.mesh = finalMesh;
+			filter.mesh = combineMeshes(meshes);
 		}
 		else if(createBasicMesh == true)
 		{
-			Mesh msh = CreateMesh(points, new Vector2());
-
-			filter.mesh = msh;
+			filter.mesh = CreateMesh(points, new Vector2());
 		}
 		else if(extrudeMesh == true)
 		{
-			Mesh msh = CreateExtrudeMesh(points);
-
-			filter.mesh = msh;
+			filter.mesh = CreateExtrudeMesh(points);
 		}
 		else
 		{
@@ -240,9 +234,9 @@ public class PolygonMeshExtrude : MonoBehaviour
             verticies.Add(new Vector3(p1.x, p1.y) + norm.normalized * 0);
             verticies.Add(new Vector3(p1.x, p1.y) + norm2.normalized * 0);
 			extrudeCount++;
-            bool stay = false;
+            bool reachedEnd = false;
             // Iterate down the line and add points with the same normal, but flipped to make a simple rectangle.
-            while (!stay)
+            while (!reachedEnd)
             {
 				float distance = Random.Range(distanceMin, distanceMax);
 
@@ -276,7 +270,7 @@ public class PolygonMeshExtrude : MonoBehaviour
                 }
                 else
                 {
-                    stay = true;
+                    reachedEnd = true;
                     verticies.Add(new Vector3(p2.x, p2.y) + norm.normalized * 0);
                     verticies.Add(new Vector3(p2.x, p2.y) + norm2.normalized * 0);
 				}
