@@ -50,8 +50,8 @@ public class TileMesh : MonoBehaviour {
 		GetComponent<MeshFilter>().mesh = mesh = new Mesh();
 		mesh.name = "Procedural Grid";
 
-        int m_cols = 1;
-        int m_rows = 1;
+        int cols = 1;
+        int rows = 1;
         float xScaleFactor = 1;
         float yScaleFactor = 1;
         int faceCount = Make3D ? 5 : 1;
@@ -59,23 +59,23 @@ public class TileMesh : MonoBehaviour {
         // Extra columns fit only when the width exceeds one image; each extra column costs one
         // image plus one padding.
         if (transform.localScale.x > imageRenderSize.x) {
-            m_cols += (int)((transform.localScale.x - 1 * imageRenderSize.x) / (imageRenderSize.x + renderPadding.x));
+            cols += (int)((transform.localScale.x - 1 * imageRenderSize.x) / (imageRenderSize.x + renderPadding.x));
         }
         // Stretches tiles and padding so the columns fill the width exactly. Example: width 5,
         // image 2, padding 0.5 gives 2 columns, span 4.5, factor about 1.11.
-        xScaleFactor = transform.localScale.x / (m_cols * imageRenderSize.x + (m_cols - 1) * renderPadding.x);
+        xScaleFactor = transform.localScale.x / (cols * imageRenderSize.x + (cols - 1) * renderPadding.x);
 
         if (transform.localScale.y > imageRenderSize.y) {
-            m_rows += (int)((transform.localScale.y - 1 * imageRenderSize.y) / (imageRenderSize.y + renderPadding.y));
+            rows += (int)((transform.localScale.y - 1 * imageRenderSize.y) / (imageRenderSize.y + renderPadding.y));
         }
-        yScaleFactor = transform.localScale.y / (m_rows * imageRenderSize.y + (m_rows - 1) * renderPadding.y);
+        yScaleFactor = transform.localScale.y / (rows * imageRenderSize.y + (rows - 1) * renderPadding.y);
 
 
         // Four vertices per face per tile, with one face when flat and five (front plus four
         // sides) when boxed.
-        vertices = new Vector3[ m_cols * 2 * (m_rows * 2) * faceCount];
+        vertices = new Vector3[ cols * 2 * (rows * 2) * faceCount];
 		Color[] colors = new Color[vertices.Length];
-		int[] triangles = new int[ m_cols * m_rows * 6 * faceCount];
+		int[] triangles = new int[ cols * rows * 6 * faceCount];
 		Vector2[] uv = new Vector2[vertices.Length];
 		bool goodTile = CompareTag ("triggerGood");
 		bool evilTile = CompareTag ("triggerEvil");
@@ -88,8 +88,8 @@ public class TileMesh : MonoBehaviour {
 		int v = 0;
 
 
-		for (int y = 0; y < m_rows; y++) {
-			for (int x = 0; x < m_cols; x++) {
+		for (int y = 0; y < rows; y++) {
+			for (int x = 0; x < cols; x++) {
 				// first calculate the normalized position of the current segment
 				float posX1 = (x * imageRenderSize.x + x*renderPadding.x) * xScaleFactor / (transform.localScale.x) - 0.5f;
 				float posX2 = ((x + 1) * imageRenderSize.x + x * renderPadding.x) * xScaleFactor / (transform.localScale.x) - 0.5f;
@@ -108,7 +108,7 @@ public class TileMesh : MonoBehaviour {
 				uv[v + 3] = new Vector2(1.0f, 1.0f);
 
 				//assign triangles;
-				int ii = (x + y * m_cols) * 6 * faceCount;
+				int ii = (x + y * cols) * 6 * faceCount;
 				triangles[ii] = v;
 				triangles[ii + 1] = v + 2;
 				triangles[ii + 2] = v + 1;
