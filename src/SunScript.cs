@@ -477,9 +477,8 @@ public class SunScript : MonoBehaviour {
         {
             // The old fraction is kept from before the increment, so boundary checks can tell that
             // a threshold was crossed during this frame.
-            float temp = curTime;
             //from 0 to 1
-            float tempNormalizedOldTimePeriod = curTime / dayNightLength;
+            float normalizedOldTimePeriod = curTime / dayNightLength;
 
             curTime += Time.deltaTime;
             //from 0 to 1
@@ -522,7 +521,7 @@ public class SunScript : MonoBehaviour {
                     float sunIntensity = (normalizedTimePeriod - dawnTimeBegin) / (postDawnTimeEnd - dawnTimeBegin);                    
                 }
                 //enabling sun object
-                if (normalizedTimePeriod == preDawnTimeBegin || tempNormalizedOldTimePeriod < preDawnTimeBegin)
+                if (normalizedTimePeriod == preDawnTimeBegin || normalizedOldTimePeriod < preDawnTimeBegin)
                 {
                     setSunActive(true);
                 }            
@@ -545,7 +544,7 @@ public class SunScript : MonoBehaviour {
                 {
                     // Starts the stars once, on the frame dusk passes its middle, which lines up
                     // with the lifetime set in setStars.
-                    if (normalizedTimePeriod == duskTimeMid || tempNormalizedOldTimePeriod < duskTimeMid)
+                    if (normalizedTimePeriod == duskTimeMid || normalizedOldTimePeriod < duskTimeMid)
                     {
                         setStars();
                     }
@@ -562,7 +561,7 @@ public class SunScript : MonoBehaviour {
                     float moonIntensity = (normalizedTimePeriod - preDuskTimeBegin) / (duskTimeEnd - preDuskTimeBegin);
                 }
                 //enabling moon object
-                if (normalizedTimePeriod == preDuskTimeBegin || tempNormalizedOldTimePeriod < preDuskTimeBegin)
+                if (normalizedTimePeriod == preDuskTimeBegin || normalizedOldTimePeriod < preDuskTimeBegin)
                 {
                     setMoonActive(true);
                 }
@@ -589,7 +588,7 @@ public class SunScript : MonoBehaviour {
                 }
 
                 //disabling moon object
-                if (normalizedTimePeriod == postDawnTimeEnd || tempNormalizedOldTimePeriod < postDawnTimeEnd)
+                if (normalizedTimePeriod == postDawnTimeEnd || normalizedOldTimePeriod < postDawnTimeEnd)
                 {
                     setMoonActive(false);
                 }
@@ -608,7 +607,7 @@ public class SunScript : MonoBehaviour {
                     partOfTimeBetween = ((normalizedTimePeriod + 1) - postDuskTimeEnd) / ((1 - postDuskTimeEnd) + preDawnTimeBegin);
                 }
                 //disabling sun object   
-                if (normalizedTimePeriod == postDuskTimeEnd || tempNormalizedOldTimePeriod < postDuskTimeEnd)
+                if (normalizedTimePeriod == postDuskTimeEnd || normalizedOldTimePeriod < postDuskTimeEnd)
                 {
                     setSunActive(false);
                 }
