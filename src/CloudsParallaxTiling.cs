@@ -28,18 +28,18 @@ public class CloudsParallaxTiling : MonoBehaviour {
 		// Only one neighbour is spawned per frame, the right one first when both are needed.
 		if (cam.transform.position.x + cameraWidth > roundX && rightBuddy == null)
 		{
-			rightBuddy = (GameObject)Instantiate(gameObject,transform.position + new Vector3(cloudsWidth,0,0),transform.rotation);
-			CloudsParallaxTiling bScript = rightBuddy.GetComponent<CloudsParallaxTiling>();
-			bScript.cam = cam;
-			bScript.leftBuddy = gameObject;
+			rightBuddy = Instantiate(gameObject,transform.position + new Vector3(cloudsWidth,0,0),transform.rotation);
+			CloudsParallaxTiling buddyScript = rightBuddy.GetComponent<CloudsParallaxTiling>();
+			buddyScript.cam = cam;
+			buddyScript.leftBuddy = gameObject;
 			rightBuddy.transform.parent = transform.parent;
 		}
 		else if (cam.transform.position.x - cameraWidth < tileX && leftBuddy == null)
 		{
-			leftBuddy = (GameObject)Instantiate(gameObject,transform.position + new Vector3(-cloudsWidth,0,0),transform.rotation);
-			CloudsParallaxTiling bScript = leftBuddy.GetComponent<CloudsParallaxTiling>();
-			bScript.cam = cam;
-			bScript.rightBuddy = gameObject;
+			leftBuddy = Instantiate(gameObject,transform.position + new Vector3(-cloudsWidth,0,0),transform.rotation);
+			CloudsParallaxTiling buddyScript = leftBuddy.GetComponent<CloudsParallaxTiling>();
+			buddyScript.cam = cam;
+			buddyScript.rightBuddy = gameObject;
 			leftBuddy.transform.parent = transform.parent;
 		}
 		
