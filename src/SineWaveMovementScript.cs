@@ -44,8 +44,8 @@ public class SineWaveMovementScript : MonoBehaviour
 		if (GameController.instance.updateBackground)
 		{
 			index += Time.deltaTime;
-			var newXpos = (float)(amplitudeX * Mathf.Cos(omegaX * index));
-			var newYpos = (float)(amplitudeY * Mathf.Sin(omegaY * index));
+			var newXpos = amplitudeX * Mathf.Cos(omegaX * index);
+			var newYpos = amplitudeY * Mathf.Sin(omegaY * index);
 			transform.localPosition = new Vector3(newXpos, startY + newYpos, 0);
 
 			var maxAngle = 20f;
