@@ -9,13 +9,13 @@ public class TrailSript : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		TrailRenderer Ren = GetComponent<TrailRenderer> ();
+		TrailRenderer trailRenderer = GetComponent<TrailRenderer> ();
 
-		Ren.sortingLayerName = SortingLayer;
-		Ren.sortingOrder = SortingOrder;
+		trailRenderer.sortingLayerName = SortingLayer;
+		trailRenderer.sortingOrder = SortingOrder;
 
 		// Clear removes any points the trail has already emitted.
 		if (ClearOnStart)
-			Ren.Clear ();
+			trailRenderer.Clear ();
 	}
 }
