@@ -39,9 +39,9 @@ public class SetCircleMeshToParticle : MonoBehaviour {
                 throw new System.NotImplementedException ("circleMeshType: " + circleMeshType);
         }
 
-        ParticleSystemRenderer PSR = GetComponent<ParticleSystemRenderer>();
+        ParticleSystemRenderer particleRenderer = GetComponent<ParticleSystemRenderer>();
 		// This assigns the mesh to the renderer only. The particle system must be set to mesh
 		// render mode for it to show.
-		PSR.mesh = mesh;
+		particleRenderer.mesh = mesh;
     }
 }
