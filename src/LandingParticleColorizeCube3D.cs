@@ -18,7 +18,7 @@ public class LandingParticleColorizeCube3D : MonoBehaviour
 
 	void Start ()
 	{
-		Vector3[] v = cubeMesh.vertices;
+		Vector3[] vertices = cubeMesh.vertices;
 		int[] indices = cubeMesh.triangles;
 		Vector2[] newUV = new Vector2[cubeMesh.vertices.Length];
 		Vector2[] newUV2 = new Vector2[cubeMesh.vertices.Length];
@@ -47,12 +47,12 @@ public class LandingParticleColorizeCube3D : MonoBehaviour
 
 		// A new mesh is built so the shared cubeMesh asset is left unchanged.
 		Mesh mesh = new Mesh();
-		mesh.vertices = v;
+		mesh.vertices = vertices;
 		mesh.triangles = indices;
 		mesh.uv = newUV;
 		mesh.uv2 = newUV2;
 
-		ParticleSystemRenderer pr = GetComponent<ParticleSystemRenderer>();
-		pr.mesh = mesh;
+		ParticleSystemRenderer particleRenderer = GetComponent<ParticleSystemRenderer>();
+		particleRenderer.mesh = mesh;
 	}
 }
