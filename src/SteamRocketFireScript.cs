@@ -43,10 +43,10 @@ public class SteamRocketFireScript : MonoBehaviour {
 			// MainModule is a struct, but setting values on this copy still changes the particle
 			// system. MinMaxCurve(min, max) picks a random value between the two constants for
 			// each particle.
-			ParticleSystem.MainModule mm = ps.main;
-			mm.startSpeed = new ParticleSystem.MinMaxCurve (minSpeed, maxSpeed);
+			ParticleSystem.MainModule main = ps.main;
+			main.startSpeed = new ParticleSystem.MinMaxCurve (minSpeed, maxSpeed);
 
-			mm.startSize = new ParticleSystem.MinMaxCurve (minSize, maxSize);
+			main.startSize = new ParticleSystem.MinMaxCurve (minSize, maxSize);
 
 			prevEnginesActive = currentActiveEngines;
 		}
