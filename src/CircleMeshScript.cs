@@ -38,9 +38,7 @@ public class CircleMeshScript : MonoBehaviour
     {
 
         // Radius 0.5 gives a circle of diameter 1 in local units.
-        Mesh mesh = CircleMeshScript.MakeCircle(numOfPoints, 0.5f, centerAlpha, edgeAlpha);
-
-        meshFilter.mesh = mesh;
+        meshFilter.mesh = CircleMeshScript.MakeCircle(numOfPoints, 0.5f, centerAlpha, edgeAlpha);
         meshRenderer.sortingLayerName = sortinLayerName;
         meshRenderer.sortingOrder = sortinLayerID;
 
