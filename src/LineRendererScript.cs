@@ -21,10 +21,10 @@ public class LineRendererScript : MonoBehaviour {
 	/// range.
 	/// </summary>
 	void Update () {
-		int iterator = 0;
+		int index = 0;
 		foreach (Transform t in objects) {
-			lineR.SetPosition (iterator, t.position);
-			++iterator;
+			lineR.SetPosition (index, t.position);
+			++index;
 		}
 	}
 }
